@@ -1,0 +1,122 @@
+using UnityEngine;
+using DG.Tweening;
+
+/// <summary>
+/// Drives the ball's rigidbody every physics step. It always rises at VerticalSpeed. While the
+/// button is held during PLAYING, the horizontal speed follows the finger's world-space drag.
+/// </summary>
+public class BallMovement : MonoBehaviour
+{
+    public Rigidbody m_Rigidbody;
+    private static Vector2 mousePreviousPos;
+    private static Vector2 mouseCurrentPos;
+    private Collider playerCollider;
+    public float DragSpeed = 50.0f;
+    public int MinHorizontalSpeed = -22;
+    public int MaxHorizontalSpeed = 22;
+    public int VerticalSpeed = 7;
+    private float PaddleMoveSpeed = 116.0f;
+    private Vector3 verticalVelocity = new Vector3(0f,0f,0f);
+    private Vector3 mouseVelocity = new Vector3(0f, 0f, 0f);
+    private bool tapInProgress = false;
+    private int originalSpeed = 0;
+    private Camera mainCamera;
+
+    public static bool paused = false;
+
+    
+    private void Awake() {
+        mainCamera = Camera.main;
+    }
+
+    private void OnEnable()
+    {
+        playerCollider = GetComponent<Collider>();
+        tapInProgress = false;
+    }
+
+    public bool Active
+    {
+        get
+        {
+            return enabled;
+        }
+        set
+        {
+            enabled = value;
+            playerCollider.enabled = value;
+            // Records the current VerticalSpeed as the value fastestSpeed returns to, so this
+            // setter has to run before fastestSpeed is used.
+            originalSpeed = VerticalSpeed;
+        }
+    }
+
+    void FixedUpdate()
+    {
+        if (! paused)
+        {
+            if (Input.GetMouseButtonDown(0) && MainLoop.Instance.GetGameState() == MainLoop.GameState.PLAYING)
+            {
+                mousePreviousPos = (Vector2)mainCamera.ScreenToWorldPoint((Vector3)Input.mousePosition);
+                tapInProgress = true;
+                Paddle.Instance.startAutoFire(-1);
+            }
+            else if (Input.GetMouseButtonUp(0) && MainLoop.Instance.GetGameState() == MainLoop.GameState.PLAYING)
+            {
+                if (tapInProgress)
+                {
+                    Paddle.Instance.stopAutoFire();
+                }
+                tapInProgress = false;
+            }
+            else if (Input.GetMouseButton(0) && MainLoop.Instance.GetGameState() == MainLoop.GameState.PLAYING)
+            {
+                mouseCurrentPos = (Vector2)mainCamera.ScreenToWorldPoint((Vector3)Input.mousePosition);
+                // (previous - current) * -speed equals the drag since the last step times
+                // PaddleMoveSpeed. For example, a 0.1 unit drag to the right gives 0.1 * 116 =
+                // 11.6.
+                mouseVelocity.x = (mousePreviousPos - mouseCurrentPos).x * -PaddleMoveSpeed;
+                mouseVelocity.y = VerticalSpeed;
+                m_Rigidbody.velocity = mouseVelocity;
+                // Each step measures its drag from where the previous step ended, so a finger held
+                // still gives zero horizontal speed.
+                mousePreviousPos = mouseCurrentPos;
+            }
+            else
+            {
+                verticalVelocity.y = VerticalSpeed;
+                m_Rigidbody.velocity = verticalVelocity;
+            }
+            // Counts down once per unpaused physics step, whatever the input branch.
+            Paddle.pauseAutoFire--;
+        }
+    }
+
+    public Vector3 Position_Visual
+    {
+        get { return transform.position; }
+        set { transform.position = value; }
+    }
+
+    public Vector3 Position_Physical
+    {
+        get { return m_Rigidbody.position; }
+        // Moves the transform as well, so the visual position matches the rigidbody at once.
+        set { m_Rigidbody.position = value; transform.position = value; }
+    }
+
+    public void fastestSpeed(bool enabled)
+    {
+        if (enabled)
+        {
+            // The int cast truncates. An originalSpeed of 7 gives 10, not 10.5.
+            VerticalSpeed = (int) (originalSpeed * 1.5f);
+        }
+        else
+        {
+            float duration = 2.0f;
+            //Otween to go back to original speed
+            DOTween.To(()=> VerticalSpeed,x=> VerticalSpeed = x,originalSpeed,duration);
+        }
+    }
+}
