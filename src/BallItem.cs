@@ -100,7 +100,7 @@ public class BallItem : SpawnItem
                     return;
                 }
 
-                if (b.type != Ball.BallType.FireBall && MainLoop.Instance.GetGameState() == 1)
+                if (b.type != Ball.BallType.FireBall && MainLoop.Instance.GetGameState() == GameState.Game)
                 {
                     // given stops several balls touching before removal from each giving Value.
                     if (!given)

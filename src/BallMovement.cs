@@ -55,13 +55,13 @@ public class BallMovement : MonoBehaviour
     {
         if (! paused)
         {
-            if (Input.GetMouseButtonDown(0) && MainLoop.Instance.GetGameState() == MainLoop.GameState.PLAYING)
+            if (Input.GetMouseButtonDown(0) && MainLoop.Instance.GetGameState() == GameState.Game)
             {
                 mousePreviousPos = (Vector2)mainCamera.ScreenToWorldPoint((Vector3)Input.mousePosition);
                 tapInProgress = true;
                 Paddle.Instance.startAutoFire(-1);
             }
-            else if (Input.GetMouseButtonUp(0) && MainLoop.Instance.GetGameState() == MainLoop.GameState.PLAYING)
+            else if (Input.GetMouseButtonUp(0) && MainLoop.Instance.GetGameState() == GameState.Game)
             {
                 if (tapInProgress)
                 {
@@ -69,7 +69,7 @@ public class BallMovement : MonoBehaviour
                 }
                 tapInProgress = false;
             }
-            else if (Input.GetMouseButton(0) && MainLoop.Instance.GetGameState() == MainLoop.GameState.PLAYING)
+            else if (Input.GetMouseButton(0) && MainLoop.Instance.GetGameState() == GameState.Game)
             {
                 mouseCurrentPos = (Vector2)mainCamera.ScreenToWorldPoint((Vector3)Input.mousePosition);
                 // (previous - current) * -speed equals the drag since the last step times

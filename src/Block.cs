@@ -58,7 +58,7 @@ public class Block : SpawnItem {
         if (
             hitOnlyByFireBall
             &&
-            MainLoop.Instance.GetGameState() == MainLoop.GameState.PLAYING
+            MainLoop.Instance.GetGameState() == GameState.Game
             && 
             !MainLoop.Instance.invincible
             &&

@@ -169,7 +169,7 @@ public class BlockSkin : Block
             // The price of this tap is the difference between the rounded costs of the current and
             // next value.
             int valueIncrement = getCost(Value) - getCost(Value - 1);
-            if (PlayerDataManager.playerData.money >= -1)
+            if (PlayerDataManager.playerData.money >= valueIncrement)
             {
                 Value--;
                 GenericSingleton<LanreTiaAnalyticsManager>.Instance.TrackCurrency(GameAnalyticsEvents.Spend_currency, valueIncrement);

@@ -30,7 +30,7 @@ public class GameLoader : MonoBehaviour {
         {
             CurrentConfigIndex = 2;
         }
-        if (Low != null && Low.CanThisDeviceHandle())
+        else if (Low != null && Low.CanThisDeviceHandle())
         {
             CurrentConfigIndex = 1;
         }

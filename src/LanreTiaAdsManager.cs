@@ -463,6 +463,21 @@ public class LanreTiaAdsManager : GenericSingleton<LanreTiaAdsManager>
 
     public void ShowBanner()
     {
+        if (!Application.isEditor)
+        {
+            if (!IsInitialized)
+            {
+                return;
+            }
+            if (!IsBannerAdRequesting && IsBannerAdReady)
+            {
+                bannerAdShown = true;
+                Debug.Log("**********************************************************************ShowBanner");
+                MoPubAndroid.ShowBanner(BannerAdUnits[0], true);
+                LanreTiaAnalyticsManager.Instance.TrackBannerAd(BannerAdUnits[0]);
+                OnBannerShow.Invoke();
+            }
+        }
     }
 
     public void HideBanner()
@@ -752,7 +767,6 @@ public class LanreTiaAdsManager : GenericSingleton<LanreTiaAdsManager>
         // Banner load analytics always report the first banner unit of the current list, not the
         // unit passed in.
         LanreTiaAnalyticsManager.Instance.TrackAdOnLoaded(AdAnalyticsEvents.Banner_loaded, AdType.Banner, BannerAdUnits[0], DateTime.Now.Subtract(BannerAdRequestTime).TotalSeconds);
-        // ShowBanner currently does nothing, so ShowBannerAdOnLoad has no visible effect.
         if (ShowBannerAdOnLoad)
         {
             ShowBanner();

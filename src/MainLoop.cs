@@ -417,15 +417,15 @@ public class MainLoop : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 1 is playing, -1 is the continue screen after game over, 0 is the menu.
+	/// Game is playing, GameOver is the continue screen after game over, Level is the menu.
 	/// </summary>
-	public int GetGameState() {
+	public GameState GetGameState() {
 		if (!inMenu && !continueUIState) {
-			return 1;
+			return GameState.Game;
 		} else if (!inMenu && continueUIState) {
-			return -1;
+			return GameState.GameOver;
 		} else {
-			return 0;
+			return GameState.Level;
 		}
 	}
 
@@ -637,6 +637,7 @@ public class MainLoop : MonoBehaviour
     }
 
     public void programHighHapticImpactThisFrame() {
+        HapticImpactThisFrame = MoreMountains.NiceVibrations.HapticTypes.HeavyImpact;
     }
 
 	public void programSuccessHapticImpactThisFrame() {
@@ -648,6 +649,7 @@ public class MainLoop : MonoBehaviour
     }
 
     public void programLightHapticImpact() {
+        HapticImpactThisFrame = MoreMountains.NiceVibrations.HapticTypes.LightImpact;
     }
 
 	void Update ()
@@ -932,3 +934,9 @@ public class MainLoop : MonoBehaviour
 
 	#endregion
 }
+
+/// <summary>
+/// Level is the menu (the chain's death there reloads the level), Game is playing, GameOver is the
+/// continue screen.
+/// </summary>
+public enum GameState { GameOver = -1, Level = 0, Game = 1 }

@@ -162,7 +162,7 @@ public class Paddle : MonoBehaviour
 				ball.GetComponent<Collider>().material = ball.BouncyBall;
 				ball.movementController.Active = false;
 				ball.Paddle = this;
-				ball.showNow(withFx: false);
+				ball.showNow(show: false);
 				ball.transform.position = base.transform.position;
 				ball.setAsFireBall(i);
 				ball.fire(i, base.transform);

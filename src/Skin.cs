@@ -76,7 +76,7 @@ public class Skin : ScriptableObject
         }
         else
         {
-            if (ball.type == Ball.BallType.DefaultBall)
+            if (ball.type == Ball.BallType.Default)
             {
                 // Without a tail sprite, tail balls fall back to the body sprites.
                 if (ball.isTail && TailBall != null)
