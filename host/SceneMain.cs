@@ -153,13 +153,18 @@ public static class SceneMain
         GameObject selector = Image("Selector", models).gameObject;
 
         Block blockModel = Add<Block>(Make("Block", models));
+        blockModel.GetComponent<RectTransform>().sizeDelta = new Vector2(1.7f, 1.7f);
         blockModel.colorImage = blockModel.gameObject.AddComponent<Image>();
+        blockModel.colorImage.sprite = blank;
         blockModel.boxCollider = blockModel.gameObject.AddComponent<BoxCollider>();
+        blockModel.boxCollider.size = new Vector3(1.7f, 1.7f, 1f);
         blockModel.valueTextComponent = Text("Value", blockModel.gameObject, "0");
 
         BallItem pickupModel = Add<BallItem>(Make("Pickup", models));
         pickupModel.gameObject.AddComponent<Image>().sprite = blank;
-        pickupModel.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        BoxCollider pickupTrigger = pickupModel.gameObject.AddComponent<BoxCollider>();
+        pickupTrigger.isTrigger = true;
+        pickupTrigger.size = new Vector3(0.6f, 0.6f, 1f);
         pickupModel.top = Make("Top", pickupModel.gameObject).transform;
         pickupModel.top.localPosition = new Vector3(0, 0.3f, 0);
         pickupModel.valueTextComponent = Text("Value", pickupModel.gameObject, "1");
@@ -170,7 +175,9 @@ public static class SceneMain
 
         Bonus starModel = Add<Bonus>(Make("Star", models));
         starModel.gameObject.AddComponent<Image>().sprite = blank;
-        starModel.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        BoxCollider starTrigger = starModel.gameObject.AddComponent<BoxCollider>();
+        starTrigger.isTrigger = true;
+        starTrigger.size = new Vector3(0.8f, 0.8f, 1f);
 
         Mixer mixerModel = Add<Mixer>(Make("Mixer", models));
         mixerModel.type = Mixer.MixerType.Long;
@@ -227,8 +234,8 @@ public static class SceneMain
         Button("LeaderboardButton", startUI, options.OnClickLeaderboard, "Leaderboard");
         Button("RemoveAdsButton", startUI, () => options.OnClickRemoveAds(true), "Remove ads");
 
-        GameObject loaderPanel = Panel("LoaderPanel", Canvas, false);
-        Text loaderText = Text("LoaderText", loaderPanel, "Loading...");
+        loader.LoaderPanel = Panel("LoaderPanel", Canvas, false);
+        loader.LoaderText = Text("LoaderText", loader.LoaderPanel, "Loading...");
 
         // ---- Effects' cameras and parents ----
         GameObject celebrationCamera = Root("CelebrationCamera");
@@ -248,8 +255,10 @@ public static class SceneMain
 
         GameObject factories = Root("Factories");
         BallFactory balls = Factory<BallFactory, Ball>(factories, ballModel);
-        balls.ballsRoot = Make("Balls", game).transform;
-        balls.headRoot = Make("Head", game).transform;
+        // The balls live outside GameCanvas: the menu's auto fire goes on while a page hides the canvas.
+        GameObject chain = Root("Chain");
+        balls.ballsRoot = Make("Balls", chain).transform;
+        balls.headRoot = Make("Head", chain).transform;
         BallFxFactory fxs = Factory<BallFxFactory, BallFx>(factories, hitBurst);
         fxs.ballFxModel = hitBurst;
         fxs.blockFxsRoot = Make("Fx", game).transform;
@@ -294,6 +303,9 @@ public static class SceneMain
         main.star1 = new Color(1f, 0.8f, 0f);
         main.star2 = new Color(1f, 0.3f, 0f);
         main.gameConfig = configs[0];
+        // The script's 20 makes blocks of ~110 for the 5-ball menu chain: it dies (and reloads the menu)
+        // before "tap to play" shows; 8 keeps the demo alive and ends an unaided game in seconds.
+        main.blockDifficultyFactor = 8;
         main.RemoveAds = new LanreTiaIAPProductId { AndroidId = "remove_ads", iOSId = "remove_ads" };
         main.BuyLifePack = new LanreTiaIAPProductId { AndroidId = "life_pack", iOSId = "life_pack" };
         main.AndroidLeaderboardID = "leaderboard_best_score";

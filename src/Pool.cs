@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Makes copies of model (kept inactive in the scene) and hands back returned copies before making
-/// new ones. An instance comes out inactive; the factory activates it.
+/// Makes copies of model (a scene object that never runs itself, e.g. under an inactive parent) and
+/// hands back returned copies before making new ones. A new copy wakes up under the pool, like a
+/// prefab's copy; every instance comes out inactive and the factory activates it.
 /// </summary>
 public class Pool<T> : PoolBase where T : PoolInstance
 {
@@ -13,10 +14,6 @@ public class Pool<T> : PoolBase where T : PoolInstance
 
 	protected virtual void Awake()
 	{
-		if (model != null)
-		{
-			model.gameObject.SetActive(false);
-		}
 	}
 
 	protected T CreatePoolInstance()
@@ -30,7 +27,10 @@ public class Pool<T> : PoolBase where T : PoolInstance
 		{
 			instance = Instantiate(model, transform);
 			instance.pool = this;
+			instance.gameObject.SetActive(false);
 		}
+		// A reused instance comes back as new: a collected pickup was shrunk to zero before it returned.
+		instance.transform.localScale = model.transform.localScale;
 		instance.PoolInstanceIsDestroyed = false;
 		return instance;
 	}

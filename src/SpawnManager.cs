@@ -104,11 +104,6 @@ public class SpawnManager : MonoBehaviour
 			else if (Chance(ballItemDensity))
 			{
 				BallItem item = BallItemFactory.Instance.CreateBallItem();
-				// A collected item was shrunk to zero before it went back to the pool.
-				if (item.transform.localScale.x <= 0f)
-				{
-					item.transform.localScale = Vector3.one;
-				}
 				Place(item, x, gapY);
 				item.Value = Random.Range(minBallValue, maxBallValue + 1);
 			}

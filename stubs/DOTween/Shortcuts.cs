@@ -25,7 +25,7 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform t, float endValue, float duration) =>
             DOScale(t, new Vector3(endValue, endValue, endValue), duration);
 
-        // Rotations: Fast takes the shortest way to the end orientation, FastBeyond360 goes through every euler
+        // Rotations: Fast turns each euler angle the short way (at most 180 degrees), FastBeyond360 goes through every euler
         // angle between start and end, LocalAxisAdd adds the end angles around the local axes.
         public static Tweener DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
             Rot(t, false, endValue, duration, mode);
@@ -113,13 +113,8 @@ namespace DG.Tweening
                 Action<Quaternion> set = q => { if (local) t.localRotation = q; else t.rotation = q; };
                 if (mode == RotateMode.LocalAxisAdd) return k => set(s * Quaternion.Euler(end * k));
                 Vector3 se = s.eulerAngles, ee = tw.isRelative ? se + end : end;
-                if (mode == RotateMode.FastBeyond360) return k => set(Quaternion.Euler(Vector3.LerpUnclamped(se, ee, k)));
-                Quaternion e = Quaternion.Euler(ee), d = Quaternion.Inverse(s) * e;
-                if (d.w < 0f) d = new Quaternion(-d.x, -d.y, -d.z, -d.w);
-                float half = (float)Math.Acos(Math.Min(1f, d.w)), sin = (float)Math.Sin(half);
-                if (sin < 1e-6f) return k => set(k >= 1f ? e : s);
-                Vector3 axis = new Vector3(d.x, d.y, d.z) / sin;
-                return k => set(k >= 1f ? e : s * Quaternion.AngleAxis(2f * half * Mathf.Rad2Deg * k, axis));
+                if (mode == RotateMode.Fast) ee = se + new Vector3(Delta(se.x, ee.x), Delta(se.y, ee.y), Delta(se.z, ee.z));
+                return k => set(Quaternion.Euler(Vector3.LerpUnclamped(se, ee, k)));
             });
 
         static Tweener Shake(Transform t, float duration, Vector3 strength, int vibrato, float randomness, bool fadeOut,
@@ -163,6 +158,11 @@ namespace DG.Tweening
 
         static float Sign() => DOTween.random.Next(2) == 0 ? -1f : 1f;
         static float Amp(float loose) => 1f - loose * (float)DOTween.random.NextDouble();
+        static float Delta(float a, float b)
+        {
+            float d = (b - a) % 360f;
+            return d > 180f ? d - 360f : d <= -180f ? d + 360f : d;
+        }
         static float Comp(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
         static Vector3 With(Vector3 v, int i, float f)
         {

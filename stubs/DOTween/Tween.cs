@@ -25,6 +25,7 @@ namespace DG.Tweening
         internal bool isRelative, active = true, playing = true, started, newPass, nestedDone;
         internal Sequence parent;
         internal TweenCallback onComplete, onStepComplete, onUpdate;
+        internal const float Eps = 1e-4f; // float time sums: 40 x 0.02 s must reach 0.8 s
 
         internal bool TargetGone => target is UnityEngine.Object o && o == null;
         internal float FullDuration => duration * Math.Max(loops, 1);
@@ -54,8 +55,8 @@ namespace DG.Tweening
             pos += dt;
             while (active)
             {
-                bool end = pos >= duration;
-                Step(end ? duration : pos);
+                bool end = pos >= duration - Eps;
+                Step(end ? duration : Math.Max(pos, 0f));
                 onUpdate?.Invoke();
                 if (!end) return;
                 completed++;
@@ -77,6 +78,7 @@ namespace DG.Tweening
         {
             if (TargetGone) return;
             Begin();
+            if (t >= FullDuration - Eps) t = FullDuration; // float sums land a hair short of the end
             int n = Math.Max(loops, 1);
             int idx = duration > 0f ? Math.Min((int)(t / duration), n - 1) : n - 1;
             if (idx != completed) newPass = true;
@@ -181,11 +183,11 @@ namespace DG.Tweening
                 Item it = items[backward ? n - 1 - j : j];
                 float end = it.time + (it.tween != null ? it.tween.FullDuration : 0f);
                 bool hit = backward
-                    ? end >= lp && (it.time < from || (newPass && it.time <= from))
-                    : it.time <= lp && (end > from || (newPass && end >= from));
+                    ? end >= lp - Eps && (it.time < from - Eps || (newPass && it.time <= from))
+                    : it.time <= lp + Eps && (end > from + Eps || (newPass && end >= from));
                 if (!hit) continue;
                 if (it.callback != null) it.callback();
-                else if (it.tween != null) it.tween.RenderNested(Math.Max(0f, Math.Min(lp - it.time, end - it.time)));
+                else it.tween.RenderNested(Math.Max(0f, Math.Min(lp - it.time + (backward ? -Eps : Eps), end - it.time)));
             }
         }
     }
@@ -237,7 +239,6 @@ namespace DG.Tweening.Core
         public DOSetter<T1> setter;
         internal ABSTweenPlugin<T1, T2, TPlugOptions> plugin;
         public float Duration => duration;
-        public bool IsRelative => isRelative;
 
         internal override void Startup() => plugin.Startup(this);
         internal override void Apply(float elapsed, float k) => plugin.Evaluate(this, elapsed, k);

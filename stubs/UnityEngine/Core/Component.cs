@@ -9,6 +9,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal bool awoken, live, started;
+        internal Engine.Message[] hot;
 
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }

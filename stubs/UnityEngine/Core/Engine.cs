@@ -80,22 +80,25 @@ namespace UnityEngine
             Time.frameCount++;
             Time.timeD += Time.deltaTime;
             RunStarts();
-            Broadcast("FixedUpdate");
+            Broadcast(Hot.FixedUpdate);
             PhysicsWorld.Step();
             RunStarts();
-            Broadcast("Update");
+            Broadcast(Hot.Update);
             RunInvokes();
             RunCoroutines(false);
-            Broadcast("LateUpdate");
+            Broadcast(Hot.LateUpdate);
             RunCoroutines(true);
             RunDestroys();
             if (pendingScene != null) LoadPendingScene();
         }
 
-        static void Broadcast(string message)
+        static readonly List<Component> snapshot = new List<Component>();
+        static void Broadcast(Hot message)
         {
-            foreach (Component c in components.ToArray())
-                if (c.live && c.started && !c.destroyed) Send(c, message);
+            snapshot.Clear();
+            snapshot.AddRange(components);
+            foreach (Component c in snapshot)
+                if (c.live && c.started && !c.destroyed) Call(c, HotMessage(c, message), null);
         }
 
         static void RunStarts()
@@ -119,9 +122,10 @@ namespace UnityEngine
                 if (i.Cancelled || Time.timeD + 1e-6 < i.Due) continue;
                 if (i.Target.destroyed) { i.Cancelled = true; continue; }
                 if (i.Rate >= 0f) i.Due += Math.Max(i.Rate, 1e-4); else i.Cancelled = true;
-                if (FindMessage(i.Target.GetType(), i.Method, null) == null)
+                Message m = FindMessage(i.Target.GetType(), i.Method, null);
+                if (m == null || m.HasArg)
                     Debug.LogError("Trying to Invoke method: " + i.Target.GetType().Name + "." + i.Method + " couldn't be called.");
-                else Send(i.Target, i.Method);
+                else Call(i.Target, m, null);
             }
             invokes.RemoveAll(i => i.Cancelled);
         }
@@ -214,17 +218,40 @@ namespace UnityEngine
             Send(c, live ? "OnEnable" : "OnDisable");
         }
 
-        sealed class Message
+        internal sealed class Message
         {
             public MethodInfo Method;
             public bool HasArg;
         }
-        static readonly Dictionary<(Type, string, Type), Message> messages = new Dictionary<(Type, string, Type), Message>();
+        static readonly Dictionary<Type, Dictionary<string, Message>> messages = new Dictionary<Type, Dictionary<string, Message>>();
 
+        // The messages sent every frame or step, looked up once per type and kept on the component.
+        internal enum Hot { FixedUpdate, Update, LateUpdate, OnCollisionEnter, OnCollisionStay, OnCollisionExit, OnTriggerEnter, OnTriggerStay, OnTriggerExit }
+        static readonly Dictionary<Type, Message[]> hotMessages = new Dictionary<Type, Message[]>();
+
+        internal static Message HotMessage(Component c, Hot which)
+        {
+            if (c.hot == null)
+            {
+                Type t = c.GetType();
+                if (!hotMessages.TryGetValue(t, out c.hot))
+                {
+                    string[] names = Enum.GetNames(typeof(Hot));
+                    c.hot = hotMessages[t] = new Message[names.Length];
+                    for (int i = 0; i < names.Length; i++)
+                        c.hot[i] = FindMessage(t, names[i], i < 3 ? null : i < 6 ? typeof(Collision) : typeof(Collider));
+                }
+            }
+            return c.hot[(int)which];
+        }
+
+        // A method named after a message: public or private, on the type or a base class; no
+        // parameter, or one that takes argType.
         static Message FindMessage(Type type, string name, Type argType)
         {
-            var key = (type, name, argType);
-            if (messages.TryGetValue(key, out Message found)) return found;
+            if (!messages.TryGetValue(type, out Dictionary<string, Message> byName))
+                messages[type] = byName = new Dictionary<string, Message>();
+            if (byName.TryGetValue(name, out Message found)) return found;
             for (Type t = type; found == null && t != null && t != typeof(Object); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -236,13 +263,17 @@ namespace UnityEngine
                         break;
                     }
                 }
-            messages[key] = found;
+            byName[name] = found;
             return found;
         }
 
         internal static void Send(Component c, string message, object arg = null)
         {
-            Message m = FindMessage(c.GetType(), message, arg?.GetType());
+            Call(c, FindMessage(c.GetType(), message, arg?.GetType()), arg);
+        }
+
+        internal static void Call(Component c, Message m, object arg)
+        {
             if (m == null) return;
             try { m.Method.Invoke(c, m.HasArg ? new[] { arg } : null); }
             catch (TargetInvocationException e) { Report(e.InnerException); }

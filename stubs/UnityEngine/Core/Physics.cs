@@ -58,14 +58,18 @@ namespace UnityEngine
         internal void Integrate(float dt)
         {
             stepMotion = Vector3.zero;
-            Vector3 start = transform.position;
-            if (hasMove) { hasMove = false; transform.position = moveTarget; }
-            else if (!m_IsKinematic)
+            if (hasMove)
             {
-                if (useGravity) m_Velocity += Physics.gravity * dt;
-                transform.position = start + m_Velocity * dt;
+                hasMove = false;
+                stepMotion = moveTarget - transform.position;
+                transform.position = moveTarget;
+                return;
             }
-            stepMotion = transform.position - start;
+            if (m_IsKinematic) return;
+            if (useGravity) m_Velocity += Physics.gravity * dt;
+            if (m_Velocity.x == 0f && m_Velocity.y == 0f && m_Velocity.z == 0f) return;
+            stepMotion = m_Velocity * dt;
+            transform.position += stepMotion;
         }
     }
 
@@ -74,7 +78,18 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
         public PhysicMaterial material;
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+        public Rigidbody attachedRigidbody
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.parent)
+                {
+                    Rigidbody rb = t.gameObject.GetComponent<Rigidbody>();
+                    if (rb != null) return rb;
+                }
+                return null;
+            }
+        }
 
         internal virtual Vector3 Extents { get { return Vector3.zero; } }
         internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
@@ -118,6 +133,8 @@ namespace UnityEngine
             public Collider Collider;
             public Rigidbody Rigidbody;
             public Vector3 Center, Extents, Motion;
+            public float Low, High;
+            public bool Dynamic;
             public Vector3 Velocity { get { return Rigidbody != null ? Rigidbody.velocity : Vector3.zero; } }
         }
 
@@ -135,31 +152,32 @@ namespace UnityEngine
         {
             float dt = Time.deltaTime;
             var bodies = new List<Body>();
-            foreach (Component c in Engine.components.ToArray())
-            {
-                if (c.destroyed || !c.gameObject.activeInHierarchy) continue;
-                if (c is Rigidbody rb) rb.Integrate(dt);
-            }
+            foreach (Component c in Engine.components)
+                if (c is Rigidbody rb && !c.destroyed && c.gameObject.activeInHierarchy) rb.Integrate(dt);
             foreach (Component c in Engine.components)
             {
-                if (!(c is Collider col) || !Participates(col)) continue;
-                Rigidbody rb = col.attachedRigidbody;
-                bodies.Add(new Body
+                if (!(c is Collider col) || !Participates(col, out Rigidbody rb)) continue;
+                var body = new Body
                 {
-                    Collider = col, Rigidbody = rb,
+                    Collider = col, Rigidbody = rb, Dynamic = rb != null && !rb.isKinematic,
                     Center = col.transform.TransformPoint(col.LocalCenter), Extents = col.Extents,
                     Motion = rb != null ? rb.stepMotion : Vector3.zero
-                });
+                };
+                body.Low = Mathf.Min(body.Center.y, body.Center.y - body.Motion.y) - body.Extents.y;
+                body.High = Mathf.Max(body.Center.y, body.Center.y - body.Motion.y) + body.Extents.y;
+                bodies.Add(body);
             }
 
+            // Sweep along y: only bodies whose swept y ranges overlap are tested.
+            bodies.Sort((p, q) => p.Low.CompareTo(q.Low));
             var now = new Dictionary<long, Contact>();
             for (int i = 0; i < bodies.Count; i++)
-                for (int j = i + 1; j < bodies.Count; j++)
+                for (int j = i + 1; j < bodies.Count && bodies[j].Low <= bodies[i].High; j++)
                 {
                     Body a = bodies[i], b = bodies[j];
-                    if (a.Rigidbody == null && b.Rigidbody == null || ReferenceEquals(a.Rigidbody, b.Rigidbody)) continue;
+                    if (ReferenceEquals(a.Rigidbody, b.Rigidbody)) continue; // both static, or one body
                     bool trigger = a.Collider.isTrigger || b.Collider.isTrigger;
-                    if (!trigger && !Dynamic(a) && !Dynamic(b)) continue;
+                    if (!trigger && !a.Dynamic && !b.Dynamic) continue;
                     Contact contact = Test(a, b);
                     if (contact == null) continue;
                     contact.Trigger = trigger;
@@ -167,42 +185,38 @@ namespace UnityEngine
                     now[Key(contact)] = contact;
                 }
 
-            var events = new List<KeyValuePair<string, Contact>>();
+            // 0 enter, 1 stay, 2 exit
+            var events = new List<KeyValuePair<int, Contact>>();
             foreach (var pair in now)
             {
                 bool lasting = contacts.TryGetValue(pair.Key, out Contact old) && old.Trigger == pair.Value.Trigger;
-                if (lasting && !pair.Value.Trigger) { pair.Value.Normal = old.Normal; }
-                events.Add(new KeyValuePair<string, Contact>(lasting ? "Stay" : "Enter", pair.Value));
+                if (lasting && !pair.Value.Trigger) pair.Value.Normal = old.Normal;
+                events.Add(new KeyValuePair<int, Contact>(lasting ? 1 : 0, pair.Value));
             }
             foreach (var pair in contacts)
-                if (!now.ContainsKey(pair.Key) && Participates(pair.Value.A.Collider) && Participates(pair.Value.B.Collider))
-                    events.Add(new KeyValuePair<string, Contact>("Exit", pair.Value));
+                if (!now.ContainsKey(pair.Key) && Participates(pair.Value.A.Collider, out _) && Participates(pair.Value.B.Collider, out _))
+                    events.Add(new KeyValuePair<int, Contact>(2, pair.Value));
             contacts = now;
 
             foreach (var e in events)
             {
                 Contact c = e.Value;
-                if (c.Trigger)
-                {
-                    SendTo(c.A, "OnTrigger" + e.Key, c.B.Collider);
-                    SendTo(c.B, "OnTrigger" + e.Key, c.A.Collider);
-                }
-                else
-                {
-                    SendTo(c.A, "OnCollision" + e.Key, MakeCollision(c.A, c.B, c.Point, c.Normal));
-                    SendTo(c.B, "OnCollision" + e.Key, MakeCollision(c.B, c.A, c.Point, Vector3.zero - c.Normal));
-                }
+                var message = (Engine.Hot)((int)(c.Trigger ? Engine.Hot.OnTriggerEnter : Engine.Hot.OnCollisionEnter) + e.Key);
+                if (Wants(c.A, message))
+                    SendTo(c.A, message, c.Trigger ? (object)c.B.Collider : MakeCollision(c.A, c.B, c.Point, c.Normal));
+                if (Wants(c.B, message))
+                    SendTo(c.B, message, c.Trigger ? (object)c.A.Collider : MakeCollision(c.B, c.A, c.Point, Vector3.zero - c.Normal));
             }
         }
 
-        static bool Participates(Collider c)
+        static bool Participates(Collider c, out Rigidbody rb)
         {
+            rb = null;
             if (c.destroyed || !c.enabled || !c.gameObject.activeInHierarchy) return false;
-            Rigidbody rb = c.attachedRigidbody;
+            rb = c.attachedRigidbody;
             return rb == null || rb.detectCollisions;
         }
 
-        static bool Dynamic(Body b) { return b.Rigidbody != null && !b.Rigidbody.isKinematic; }
         static long Key(Contact c) { return ((long)c.A.Collider.GetInstanceID() << 32) | (uint)c.B.Collider.GetInstanceID(); }
 
         static void Swap(Contact c)
@@ -268,17 +282,25 @@ namespace UnityEngine
         }
 
         // To the collider's object and, if the rigidbody sits on a parent, to that object too.
-        static void SendTo(Body self, string message, object arg)
+        static void SendTo(Body self, Engine.Hot message, object arg)
         {
             GameObject go = self.Collider.gameObject;
             SendToObject(go, message, arg);
             if (self.Rigidbody != null && !ReferenceEquals(self.Rigidbody.gameObject, go)) SendToObject(self.Rigidbody.gameObject, message, arg);
         }
 
-        static void SendToObject(GameObject go, string message, object arg)
+        static void SendToObject(GameObject go, Engine.Hot message, object arg)
         {
             if (go.destroyed || !go.activeInHierarchy) return;
-            foreach (Component c in go.components.ToArray()) if (!c.destroyed) Engine.Send(c, message, arg);
+            foreach (Component c in go.components.ToArray()) if (!c.destroyed) Engine.Call(c, Engine.HotMessage(c, message), arg);
+        }
+
+        static bool Wants(Body self, Engine.Hot message)
+        {
+            foreach (Component c in self.Collider.gameObject.components) if (Engine.HotMessage(c, message) != null) return true;
+            if (self.Rigidbody != null)
+                foreach (Component c in self.Rigidbody.gameObject.components) if (Engine.HotMessage(c, message) != null) return true;
+            return false;
         }
     }
 }

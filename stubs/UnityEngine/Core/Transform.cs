@@ -18,9 +18,19 @@ namespace UnityEngine
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
         public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
+        // World position, rotation and scale, composed down from the root.
+        void World(out Vector3 p, out Quaternion r, out Vector3 s)
+        {
+            if (m_Parent == null) { p = m_LocalPosition; r = m_LocalRotation; s = m_LocalScale; return; }
+            m_Parent.World(out p, out r, out s);
+            p = p + r * Vector3.Scale(s, m_LocalPosition);
+            r = r * m_LocalRotation;
+            s = Vector3.Scale(s, m_LocalScale);
+        }
+
         public Vector3 position
         {
-            get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+            get { World(out Vector3 p, out _, out _); return p; }
             set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
         }
         public Quaternion rotation
@@ -31,10 +41,15 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
-        public Vector3 TransformPoint(Vector3 point) { return position + rotation * Vector3.Scale(lossyScale, point); }
+        public Vector3 TransformPoint(Vector3 point)
+        {
+            World(out Vector3 p, out Quaternion r, out Vector3 s);
+            return p + r * Vector3.Scale(s, point);
+        }
         public Vector3 InverseTransformPoint(Vector3 point)
         {
-            Vector3 p = Quaternion.Inverse(rotation) * (point - position), s = lossyScale;
+            World(out Vector3 wp, out Quaternion r, out Vector3 s);
+            Vector3 p = Quaternion.Inverse(r) * (point - wp);
             return new Vector3(Div(p.x, s.x), Div(p.y, s.y), Div(p.z, s.z));
         }
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
