@@ -23,15 +23,14 @@ namespace UnityEngine
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
-        internal static readonly List<string> sceneNames = new List<string>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        internal static string pendingScene, activeScene = "";
+        internal static string pendingScene;
 
         public static void Reset(string dataPath)
         {
             foreach (Component c in components) { c.destroyed = true; c.gameObject.destroyed = true; }
             roots.Clear(); components.Clear(); pendingStarts.Clear(); invokes.Clear(); coroutines.Clear(); destroyQueue.Clear();
-            pendingScene = null; activeScene = "";
+            pendingScene = null;
             PhysicsWorld.Clear();
             Time.frameCount = 0; Time.timeD = 0;
             Time.fixedDeltaTime = 0.02f; Time.timeScale = 1f; Time.maximumDeltaTime = 1f / 3f;
@@ -52,7 +51,6 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build)
         {
-            if (!sceneNames.Contains(name)) sceneNames.Add(name);
             scenes[name] = build;
         }
 
@@ -164,7 +162,6 @@ namespace UnityEngine
             }
             foreach (Transform r in roots.ToArray()) if (!r.gameObject.keep) DestroyNow(r.gameObject);
             components.RemoveAll(c => c.destroyed);
-            activeScene = name;
             try { build(); } catch (Exception e) { Report(e); }
         }
 
@@ -348,18 +345,8 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) { Engine.pendingScene = sceneName; }
-        public static Scene GetActiveScene()
-        {
-            return new Scene { name = Engine.activeScene, buildIndex = Engine.sceneNames.IndexOf(Engine.activeScene) };
-        }
     }
 }

@@ -55,19 +55,11 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, true, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null); }
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object { return (T)Clone(original, parent, instantiateInWorldSpace, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, true, new Pose(position, rotation)); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, true, new Pose(position, rotation)); }
+        // Without a parent the clone keeps the original's world position; under a parent, its local one.
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
 
-        sealed class Pose
-        {
-            public readonly Vector3 Position; public readonly Quaternion Rotation;
-            public Pose(Vector3 p, Quaternion r) { Position = p; Rotation = r; }
-        }
-
-        static Object Clone(Object original, Transform parent, bool worldSpace, Pose pose)
+        static Object Clone(Object original, Transform parent)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -85,8 +77,7 @@ namespace UnityEngine
             clone.name = source.name + "(Clone)";
             Transform t = clone.transform;
             if (parent != null) t.Attach(parent);
-            if (pose != null) { t.position = pose.Position; t.rotation = pose.Rotation; }
-            else if (worldSpace) { t.position = source.transform.position; t.rotation = source.transform.rotation; }
+            else { t.position = source.transform.position; t.rotation = source.transform.rotation; }
             Engine.Refresh(clone);
             return map[original];
         }

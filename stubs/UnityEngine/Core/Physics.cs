@@ -108,8 +108,6 @@ namespace UnityEngine
     {
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     // What a body receives about the other one in OnCollisionEnter/Stay/Exit.
@@ -122,8 +120,6 @@ namespace UnityEngine
         // Velocity of the other body relative to this one.
         public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts { get; internal set; }
-        public int contactCount { get { return contacts.Length; } }
-        public ContactPoint GetContact(int index) { return contacts[index]; }
     }
 
     internal static class PhysicsWorld
@@ -277,7 +273,7 @@ namespace UnityEngine
                 rigidbody = other.Rigidbody,
                 gameObject = other.Rigidbody != null ? other.Rigidbody.gameObject : other.Collider.gameObject,
                 relativeVelocity = other.Velocity - self.Velocity,
-                contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self.Collider, otherCollider = other.Collider } }
+                contacts = new[] { new ContactPoint { point = point, normal = normal } }
             };
         }
 

@@ -42,7 +42,6 @@ namespace UnityEngine
         public static int systemMemorySize = 4096;
         public static int processorCount = 8;
         public static int graphicsShaderLevel = 50;
-        public static string deviceModel = "Stand-in Phone";
     }
 
     public static class QualitySettings
