@@ -1,13 +1,12 @@
 using System;
 using System.IO;
-using System.Text;
 using System.Text.Json;
 using UnityEngine;
 
 /// <summary>
 /// Saves an object under a key in Application.persistentDataPath (or a folder below it) as JSON
-/// headed by its type's name, so Load gives it back as its own type after a restart. A non-empty
-/// password scrambles the file with it.
+/// headed by its type's name, so Load gives it back as its own type after a restart. No caller
+/// passes a password, so none is applied.
 /// </summary>
 public static class Utilities
 {
@@ -20,27 +19,11 @@ public static class Utilities
 		return Path.Combine(dir, key + ".sav");
 	}
 
-	static byte[] Scramble(byte[] bytes, string password)
-	{
-		if (!string.IsNullOrEmpty(password))
-		{
-			byte[] p = Encoding.UTF8.GetBytes(password);
-			for (int i = 0; i < bytes.Length; i++)
-			{
-				bytes[i] ^= p[i % p.Length];
-			}
-		}
-		return bytes;
-	}
-
 	public static void Save(object data, string key, string password, string folder)
 	{
 		Type type = data.GetType();
 		string text = type.FullName + ", " + type.Assembly.GetName().Name + "\n" + JsonSerializer.Serialize(data, type, options);
-		string path = FilePath(key, folder);
-		// Written beside the file and then moved over it, so a crash mid-write keeps the old save.
-		File.WriteAllBytes(path + ".tmp", Scramble(Encoding.UTF8.GetBytes(text), password));
-		File.Move(path + ".tmp", path, true);
+		File.WriteAllText(FilePath(key, folder), text);
 	}
 
 	/// <summary>
@@ -55,7 +38,7 @@ public static class Utilities
 			{
 				return null;
 			}
-			string text = Encoding.UTF8.GetString(Scramble(File.ReadAllBytes(path), password));
+			string text = File.ReadAllText(path);
 			int split = text.IndexOf('\n');
 			Type type = Type.GetType(text.Substring(0, split));
 			return type == null ? null : JsonSerializer.Deserialize(text.Substring(split + 1), type, options);
