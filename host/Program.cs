@@ -38,13 +38,6 @@ public static class Program
     {
         Engine.Platform = RuntimePlatform.Android;
         Engine.Reset(dataDir);
-        // A restart of the app clears the game's statics; these are the public ones.
-        MainLoop.currentSkin = null;
-        MainLoop.backFromPage = false;
-        MainLoop.LoadShopOnOpen = false;
-        BallMovement.paused = false;
-        GameLoader.IsInitialized = false;
-        PlayerDataManager.playerData = null;
         SceneMain.CreateAssets();
         Engine.RegisterScene("main", SceneMain.Build);
         SceneManager.LoadScene("main");
