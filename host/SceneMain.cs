@@ -40,7 +40,7 @@ public static class SceneMain
             MakeSkin("Classic", Color.white, 0),
             MakeSkin("Candy", new Color(1f, 0.4f, 0.7f), 0),
             MakeSkin("Lime", new Color(0.5f, 1f, 0.2f), 0),
-            MakeSkin("Video", new Color(0.2f, 0.8f, 1f), 1000),
+            MakeSkin("Video", new Color(0.2f, 0.8f, 1f), 3),
         };
         prefabs = ScriptableObject.CreateInstance<PrefabCollection>();
     }

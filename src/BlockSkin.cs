@@ -140,7 +140,7 @@ public class BlockSkin : Block
 
             Debug.Log("*************************************************Skin On Tap");
             //Must watch video to unlock
-            if (skin.RewardedVideoPrice > 999)
+            if (skin.RewardedVideoPrice > 0)
             {
                 Debug.Log("*************************************************Rewarded Skin");
 

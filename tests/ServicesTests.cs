@@ -4,6 +4,7 @@ using System.Linq;
 using Facebook.Unity;
 using Firebase.Analytics;
 using GameAnalyticsSDK;
+using MoreMountains.NiceVibrations;
 using Xunit;
 
 public class ServicesTests : Harness
@@ -57,8 +58,11 @@ public class ServicesTests : Harness
         ToGameOver();
         int score = Score;
         Assert.Contains("LogEvent Earn_currency Earn_currency=" + score, FirebaseAnalytics.Received);
+        int haptics = MMVibrationManager.Received.Count;
         Do("click ContinueButton");
         Assert.True(Has(FirebaseAnalytics.Received, "LogEvent Run_over Score=" + score + " "));
+        Assert.Equal(1, Count(FirebaseAnalytics.Received, "LogEvent Fullscreen_displayed Ad_type=Interstitial "));
+        Assert.Equal(1, MMVibrationManager.Received.Skip(haptics).Count(h => h == "Haptic Selection"));
         Assert.True(Has(FirebaseAnalytics.Received, "LogEvent Fullscreen_loaded Ad_type=Revive Ad_unit=android-phone-rewarded"));
         Assert.True(Has(FirebaseAnalytics.Received, "LogEvent Banner_displayed Ad_unit=android-phone-banner"));
     }

@@ -40,18 +40,25 @@ public class ShopTests : Harness
     }
 
     [Fact]
-    public void Job15_EachRewardedAdLowersTheSkinsAdCountAndItIsSaved()
+    public void Job15_RewardedAdsCountDownUnlockAndSelectTheSkinForGood()
     {
         Boot();
         Do("wait 1", "click SkinsButton", "wait 0.5");
-        Assert.Equal("1000x", TextOf("SkinTile3", "Count"));
-        Do("click SkinTile3");
-        Assert.Contains("ShowRewardedVideo android-phone-rewarded", MoPubBase.Received);
-        Assert.Equal(999, Data.RewardedVideosLeft["3"]);
-        Assert.Equal("999x", TextOf("SkinTile3", "Count"));
+        foreach (int left in new[] { 2, 1 })
+        {
+            Do("click SkinTile3", "wait 1");
+            Assert.Equal(left, Data.RewardedVideosLeft["3"]);
+            Assert.Equal(left + "x", TextOf("SkinTile3", "Count"));
+        }
+        Do("click SkinTile3", "wait 1");
+        Assert.Equal(3, Count(MoPubBase.Received, "ShowRewardedVideo android-phone-rewarded"));
+        Assert.False(Shown("RewardedVideo"));
+        Assert.Equal(3, Data.currentSkinIndex);
+        Assert.Equal("Video", MainLoop.currentSkin.name);
         Boot();
-        Do("wait 1", "click SkinsButton", "wait 0.5");
-        Assert.Equal("999x", TextOf("SkinTile3", "Count"));
-        Assert.Equal(3, Data.shopValues[3]);
+        Do("wait 1", "click SkinsButton", "wait 0.5", "click SkinTile3", "wait 1");
+        Assert.Equal(0, Data.shopValues[3]);
+        Assert.Equal(3, Data.currentSkinIndex);
+        Assert.False(Has(MoPubBase.Received, "ShowRewardedVideo"));
     }
 }

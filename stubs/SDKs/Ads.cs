@@ -1,7 +1,7 @@
 // Stand-in for the MoPub ads SDK (MoPubBase, MoPubAndroid, MoPubiOS, MoPubManager's events) and AppLovin:
 // plain, no network. The SDK initialises and reports it; a request for a non-empty ad unit fills, an empty one
-// fails; a rewarded video sends shown, reward and closed; an interstitial shown and dismissed. As with the real
-// SDK, callbacks arrive later: on the next frame.
+// fails; a rewarded video sends shown, reward and closed; an interstitial shown and dismissed; the app is paused
+// and resumed between shown and the rest. As with the real SDK, callbacks arrive later: on the next frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -167,8 +167,8 @@ public static class MoPubManager
         StandInCallbacks.Later(() =>
         {
             if (!ready.Remove("rewarded " + adUnitId)) { OnRewardedVideoFailedToPlayEvent?.Invoke(adUnitId, "No video loaded"); return; }
-            StandIn.Show("[Ad] Rewarded video " + adUnitId + " plays to the end");
             OnRewardedVideoShownEvent?.Invoke(adUnitId);
+            PlayFullscreen("[Ad] Rewarded video " + adUnitId + " plays to the end");
             OnRewardedVideoReceivedRewardEvent?.Invoke(adUnitId, "Reward", 1f);
             OnRewardedVideoClosedEvent?.Invoke(adUnitId);
         });
@@ -189,10 +189,19 @@ public static class MoPubManager
         StandInCallbacks.Later(() =>
         {
             if (!ready.Remove("interstitial " + adUnitId)) { OnInterstitialFailedEvent?.Invoke(adUnitId, "No interstitial loaded"); return; }
-            StandIn.Show("[Ad] Interstitial " + adUnitId + " shown, then closed");
             OnInterstitialShownEvent?.Invoke(adUnitId);
+            PlayFullscreen("[Ad] Interstitial " + adUnitId + " shown, then closed");
             OnInterstitialDismissedEvent?.Invoke(adUnitId);
         });
+    }
+
+    // Once shown, a full-screen ad covers the app: it is paused while the ad plays and resumes when the player
+    // comes back; the callbacks sent meanwhile (reward, closed, dismissed) reach it after that.
+    static void PlayFullscreen(string message)
+    {
+        Engine.SendApplicationPause(true);
+        StandIn.Show(message);
+        Engine.SendApplicationPause(false);
     }
 
     internal static void LoadBanner(string adUnitId, MoPubBase.AdPosition position)

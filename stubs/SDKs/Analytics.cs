@@ -1,6 +1,7 @@
 // Stand-in for the analytics SDKs: Firebase (app, dependency check, Analytics), Facebook (FB), Tenjin and
 // GameAnalytics (with its GA_Wrapper). Plain, no network, no keys: each initialises and records every event with
-// its parameters in its Received list, e.g. "LogEvent Run_over Score=12 Total_runs=3".
+// its parameters in its Received list, e.g. "LogEvent Run_over Score=12 Total_runs=3"; Firebase's events are also
+// shown in the log as "[Firebase] LogEvent ...".
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -67,6 +68,7 @@ namespace Firebase.Analytics
         public static void LogEvent(string name, params Parameter[] parameters)
         {
             Received.Add("LogEvent " + name + string.Concat(parameters.Select(p => " " + p.Name + "=" + StandIn.Str(p.Value))));
+            StandIn.Show("[Firebase] " + Received[Received.Count - 1]);
         }
     }
 }
