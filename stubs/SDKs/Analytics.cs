@@ -67,8 +67,9 @@ namespace Firebase.Analytics
 
         public static void LogEvent(string name, params Parameter[] parameters)
         {
-            Received.Add("LogEvent " + name + string.Concat(parameters.Select(p => " " + p.Name + "=" + StandIn.Str(p.Value))));
-            StandIn.Show("[Firebase] " + Received[Received.Count - 1]);
+            string line = "LogEvent " + name + string.Concat(parameters.Select(p => " " + p.Name + "=" + StandIn.Str(p.Value)));
+            Received.Add(line);
+            StandIn.Show("[Firebase] " + line);
         }
     }
 }
