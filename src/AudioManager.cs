@@ -79,7 +79,7 @@ public class AudioManager : MonoBehaviour
     public void playBlockKillSound(float percent)
     {
         int oct = UnityEngine.Random.Range(3, 6);
-        int scaleIndex = UnityEngine.Random.Range(0, scale.Length - 1);
+        int scaleIndex = UnityEngine.Random.Range(0, scale.Length);
         int note = minNote + oct * 12 + scale[scaleIndex];
         // Unity's bool conversion also rejects a destroyed synth component.
         if (synth  && AudioOn)
@@ -104,7 +104,7 @@ public class AudioManager : MonoBehaviour
 
 	int randomNote(int playOctave)
 	{
-		int scaleIndex = UnityEngine.Random.Range(0, scale.Length - 1);
+		int scaleIndex = UnityEngine.Random.Range(0, scale.Length);
 
 		return minNote + playOctave * 12 + scale[scaleIndex];
 	}

@@ -21,6 +21,9 @@ public class BallMovement : MonoBehaviour
     private bool tapInProgress = false;
     private int originalSpeed = 0;
     private Camera mainCamera;
+    // A press or release seen in a frame that ran no physics step waits here for the next step.
+    private bool pressMissed, releaseMissed;
+    private int lastStepFrame = -1;
 
     public static bool paused = false;
 
@@ -51,17 +54,31 @@ public class BallMovement : MonoBehaviour
         }
     }
 
+    void Update()
+    {
+        if (lastStepFrame != Time.frameCount)
+        {
+            pressMissed |= Input.GetMouseButtonDown(0);
+            releaseMissed |= Input.GetMouseButtonUp(0);
+        }
+    }
+
     void FixedUpdate()
     {
+        bool pressed = Input.GetMouseButtonDown(0) || pressMissed, released = Input.GetMouseButtonUp(0) || releaseMissed;
+        // A release that came with its press is handled at the next step.
+        pressMissed = false;
+        releaseMissed = pressed && released;
+        lastStepFrame = Time.frameCount;
         if (! paused)
         {
-            if (Input.GetMouseButtonDown(0) && MainLoop.Instance.GetGameState() == GameState.Game)
+            if (pressed && MainLoop.Instance.GetGameState() == GameState.Game)
             {
                 mousePreviousPos = (Vector2)mainCamera.ScreenToWorldPoint((Vector3)Input.mousePosition);
                 tapInProgress = true;
                 Paddle.Instance.startAutoFire(-1);
             }
-            else if (Input.GetMouseButtonUp(0) && MainLoop.Instance.GetGameState() == GameState.Game)
+            else if (released && MainLoop.Instance.GetGameState() == GameState.Game)
             {
                 if (tapInProgress)
                 {

@@ -12,7 +12,8 @@ public class Block : SpawnItem {
     public UnityEngine.UI.Text valueTextComponent;
     public Color blockColor;
     /// <summary>
-    /// -1 means not yet set. The first positive value seen in OnValueChange fixes it for good.
+    /// -1 means not yet set. The first positive value seen in OnValueChange fixes it until the block
+    /// goes back to the pool.
     /// </summary>
     private int originalValue = -1;
     private bool hitOnlyByFireBall = true;
@@ -90,6 +91,17 @@ public class Block : SpawnItem {
         // The parent has to be restored before the instance goes back to the pool.
         RestoreParentBeforeDestroyPoolInstance();
         DestroyPoolInstance();
+    }
+
+    /// <summary>
+    /// A block back in the pool starts its next life unset and unhit.
+    /// </summary>
+    public override void OnDestroy_Pool()
+    {
+        value = 0;
+        originalValue = -1;
+        hitOnlyByFireBall = true;
+        base.OnDestroy_Pool();
     }
 
     public int getOriginalValue() { 

@@ -651,6 +651,9 @@ public class LanreTiaAdsManager : GenericSingleton<LanreTiaAdsManager>
     void OnRewardedVideoFailedToPlayEvent(string adUnitId, string error)
     {
         Debug.Log("**********************************************************************OnRewardedVideoFailedToPlayEvent " + error);
+        ShownRewarded = false;
+        IsRewardedVideoReady = false;
+        OnRewardedVideoClosed.Invoke();
     }
 
     /// <summary>

@@ -3,6 +3,7 @@ using System;
 using Facebook.Unity;
 using Firebase;
 using Firebase.Analytics;
+using Firebase.Extensions;
 using GameAnalyticsSDK;
 using GameAnalyticsSDK.Setup;
 
@@ -59,10 +60,10 @@ public class LanreTiaAnalyticsManager : GenericSingleton<LanreTiaAnalyticsManage
             FB.Init(InitFacebookCallback);
         }
 
-        // Read here rather than inside the continuation, which may run off Unity's main thread.
+        // Read here; the continuation runs on Unity's main thread, a frame or more later.
         string appVersion = UnityEngine.Application.version;
         firebaseAppInstance = Firebase.FirebaseApp.DefaultInstance;
-        Firebase.FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task =>
+        Firebase.FirebaseApp.CheckAndFixDependenciesAsync().ContinueWithOnMainThread(task =>
         {
             var dependencyStatus = task.Result;
             if (dependencyStatus == Firebase.DependencyStatus.Available)
@@ -356,7 +357,8 @@ public class LanreTiaAnalyticsManager : GenericSingleton<LanreTiaAnalyticsManage
 
         FirebaseAnalytics.LogEvent( AdAnalyticsEvents.Ad_displayed_failed.ToString(),
             new Parameter("Ad_type",adType.ToString()),
-            new Parameter("Ad_unit", adUnit)
+            new Parameter("Ad_unit", adUnit),
+            new Parameter("Ad_error",error)
             );
     }
     public void TrackAdOnCompleted(AdType adType, string adUnit, bool isAdComplete)

@@ -802,6 +802,9 @@ public class MainLoop : MonoBehaviour
 	}
 
 	public void closeCurrentPage() {
+		DOTween.Kill(kStartAnim);
+		DOTween.Kill(kNotificationsAnim);
+		RemoveCallbacks();
 		ShopManager.Instance.RemoveCallbacks();
 		BallMovement.paused = false;
 		Spawner.Instance.windowBottomOffset = Spawner.Instance.windowBottomOffsetInitial;
@@ -814,6 +817,8 @@ public class MainLoop : MonoBehaviour
 
 	public void openDirectToShop() {
 		LoadShopOnOpen = true;
+		DOTween.Kill(kNotificationsAnim);
+		RemoveCallbacks();
 		ShopManager.Instance.RemoveCallbacks();
 		BallMovement.paused = false;
 		Spawner.Instance.windowBottomOffset = Spawner.Instance.windowBottomOffsetInitial;

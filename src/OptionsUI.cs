@@ -92,6 +92,17 @@ public class OptionsUI : UIPanel {
         }
     }
 
+    private void OnDisable(){
+        // Undoes moveLogoToWithBannerPosition, so the next OnEnable lifts and shrinks the logo from
+        // its scene place again.
+        if(moveLogoDone){
+            Vector3 solvenix_logo_pos = solvenixLogo.transform.position;
+            solvenix_logo_pos.y -= hdiff;
+            solvenixLogo.transform.position = solvenix_logo_pos;
+            solvenixLogo.transform.localScale = solvenixLogo.transform.localScale / 0.8f;
+        }
+    }
+
     public void moveLogoToWithBannerPosition(){
         // moveLogoDone makes the lift and 0.8 scale apply once per OnEnable; a second call would
         // move the logo another hdiff and shrink it again to 0.64.

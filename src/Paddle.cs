@@ -260,7 +260,7 @@ public class Paddle : MonoBehaviour
 			points.RemoveRange(0, num);
 			// Keeps the old head's x so the chain does not jump sideways.
 			vector2.x = vector.x;
-			mainBall.movementController.Position_Visual = vector2;
+			balls[0].movementController.Position_Visual = vector2;
 			// Relies on points never being empty; LaunchSnake always adds two points.
 			points[0] = vector2;
 			UpdateSnake();

@@ -47,6 +47,20 @@ public class GameOverTests : Harness
         Assert.Equal(2, Count(MoPubBase.Received, "RequestRewardedVideo "));
     }
 
+    [Fact]
+    public void Job11_ARewardedAdThatFailsToPlayGoesOnToTheMenu()
+    {
+        Boot();
+        Play();
+        ToGameOver();
+        // The loaded video has expired in the SDK, so showing it fails.
+        ((System.Collections.Generic.HashSet<string>)typeof(MoPubManager).GetField("ready",
+            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+        Do("wait 1.8", "click WatchReviveButton", "wait 0.1");
+        Assert.False(LanreTiaAdsManager.Instance.IsRewardedVideoReady);
+        Assert.True(Main.inMenu);
+    }
+
     [Theory]
     [InlineData(1)]
     [InlineData(0)]

@@ -62,6 +62,36 @@ public class GameplayTests : Harness
     }
 
     [Fact]
+    public void Job06_TheNewHeadTakesTheOldHeadsPlaceAcross()
+    {
+        Boot();
+        Play();
+        Do("press 540 960", "wait 0.3", "move 800 960");
+        float x = Head.movementController.Position_Visual.x;
+        Paddle.Instance.Hit();
+        Assert.Equal(x, Head.movementController.Position_Visual.x);
+    }
+
+    [Fact]
+    public void Job06_AReusedBlockStartsAfreshAndCanDropABallAgain()
+    {
+        Boot();
+        Play();
+        Block block = BlockFactory.Instance.CreateBlock();
+        block.Value = 10;
+        block.transform.position = Head.transform.position + Vector3.up * 0.5f;
+        Assert.True(RunUntil(() => block.Value < 10, 1));
+        block.Kill(false);
+        Assert.Same(block, BlockFactory.Instance.CreateBlock());
+        block.Value = 3;
+        Assert.Equal(3, block.getOriginalValue());
+        Main.dropBallItemDensity = 1f;
+        int items = Obj("Pickups").GetComponentsInChildren<BallItem>().Length;
+        block.Kill(false);
+        Assert.Equal(items + 1, Obj("Pickups").GetComponentsInChildren<BallItem>().Length);
+    }
+
+    [Fact]
     public void Job07_TouchingAPickupAddsItsValueToTheChain()
     {
         Boot();

@@ -45,21 +45,41 @@ public class LibraryTests : Harness
     [Fact]
     public void Job29_VRCursorFollowsTheMouseAndSendsPointerEvents()
     {
+        VRCursor cursor = Cursor(1f);
+        Hover(100, 300);
+        Do("tap 100 300");
+        Hover(900, 1500);
+        Assert.Equal(new[] { "PointerEnter Target1", "PointerSubmit Target1", "PointerExit Target1" }, VRInputModule.Received);
+        Assert.Equal(new Vector3(9, 14, 0), cursor.transform.position);
+        Assert.Equal(cursor.transform.position, VRInputModule.cursorPosition);
+    }
+
+    [Fact]
+    public void Job29_LeavingOneOfTwoOverlappedCollidersKeepsTheOther()
+    {
+        Cursor(1f, 2.1f);
+        Hover(100, 300);
+        Hover(160, 300);
+        Hover(220, 300);
+        Do("tap 220 300");
+        Assert.Equal(new[] { "PointerEnter Target1", "PointerEnter Target2.1", "PointerExit Target1", "PointerSubmit Target2.1" }, VRInputModule.Received);
+    }
+
+    // A cursor moved by the mouse at 0.01 units a pixel, and a target "Target<x>" at (x, 2) for each x.
+    VRCursor Cursor(params float[] targets)
+    {
         Engine.Reset(Dir);
         VRCursor cursor = new GameObject("Cursor").AddComponent<VRCursor>();
         cursor.xSens = cursor.ySens = 0.01f;
         cursor.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-        Rigidbody body = cursor.gameObject.AddComponent<Rigidbody>();
-        body.isKinematic = true;
-        GameObject target = new GameObject("Target");
-        target.AddComponent<BoxCollider>();
-        target.transform.position = new Vector3(1, 2, 0);
-        Hover(100, 300);
-        Do("tap 100 300");
-        Hover(900, 1500);
-        Assert.Equal(new[] { "PointerEnter Target", "PointerSubmit Target", "PointerExit Target" }, VRInputModule.Received);
-        Assert.Equal(new Vector3(9, 14, 0), cursor.transform.position);
-        Assert.Equal(cursor.transform.position, VRInputModule.cursorPosition);
+        cursor.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        foreach (float x in targets)
+        {
+            GameObject target = new GameObject("Target" + x);
+            target.AddComponent<BoxCollider>();
+            target.transform.position = new Vector3(x, 2, 0);
+        }
+        return cursor;
     }
 
     static void Hover(float x, float y)

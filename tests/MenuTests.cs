@@ -1,5 +1,6 @@
 // Jobs 1-3 and 26: the start, the idle reward, starting a game, the pages.
 using System;
+using DG.Tweening;
 using Firebase.Analytics;
 using UnityEngine;
 using Xunit;
@@ -74,5 +75,18 @@ public class MenuTests : Harness
         Assert.False(Shown("SkinsPage"));
         Assert.True(Shown("BestUI"));
         Assert.False(MainLoop.backFromPage);
+    }
+
+    [Fact]
+    public void Job26_ClosingTheOptionsPageStopsTheMenusIntroAndNotificationLoop()
+    {
+        Prepare(d => d.money = 5000);
+        Do("wait 2.5");
+        Assert.True(DOTween.IsTweening("NotificationsAnim"));
+        Do("click SettingsButton", "click OptionsBackButton", "wait 0.1");
+        Assert.False(DOTween.IsTweening("NotificationsAnim"));
+        // Closed again during the new menu's intro: only the next menu's loop starts.
+        Do("click SettingsButton", "click OptionsBackButton", "wait 3");
+        Assert.Equal(1, DOTween.Kill("NotificationsAnim"));
     }
 }

@@ -16,28 +16,33 @@ namespace Firebase
     {
         public static FirebaseApp DefaultInstance { get; } = new FirebaseApp();
 
-        public static DependencyTask CheckAndFixDependenciesAsync() { return new DependencyTask(); }
+        public static Task<DependencyStatus> CheckAndFixDependenciesAsync() { return Task.FromResult(DependencyStatus.Available); }
     }
+}
 
-    // A Task<DependencyStatus> already completed with Available. Its ContinueWith runs the continuation at once on
-    // the caller's thread (not the thread pool), so the game code in it stays on the game's single thread.
-    public sealed class DependencyTask : Task<DependencyStatus>
+namespace Firebase.Extensions
+{
+    public static class TaskExtension
     {
-        internal DependencyTask() : base(() => DependencyStatus.Available) { RunSynchronously(); }
-
-        public new Task ContinueWith(Action<Task<DependencyStatus>> continuation)
+        // As the SDK's dispatcher does, the continuation runs on the game's thread: here on the next frame. Its
+        // exception ends up in the returned task and is also logged.
+        public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation)
         {
-            try
+            var done = new TaskCompletionSource<bool>();
+            StandInCallbacks.Later(() =>
             {
-                continuation(this);
-                return Task.CompletedTask;
-            }
-            catch (Exception e)
-            {
-                // As with a real task, the exception ends up in the returned task; it is also logged here.
-                Debug.LogWarning("Firebase continuation failed: " + e);
-                return Task.FromException(e);
-            }
+                try
+                {
+                    continuation(task);
+                    done.SetResult(true);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogWarning("Firebase continuation failed: " + e);
+                    done.SetException(e);
+                }
+            });
+            return done.Task;
         }
     }
 }

@@ -46,8 +46,9 @@ namespace UnityEngine.UI.Extensions
             // Mock PointerExit event
             VRInputModule.PointerExit(other.gameObject);
 
-            // Clear the Collider
-            currentCollider = null;
+            // Clear the Collider, unless the cursor left another one than the current
+            if (other == currentCollider)
+                currentCollider = null;
         }
     }
 }
