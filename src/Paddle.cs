@@ -76,7 +76,7 @@ public class Paddle : MonoBehaviour
 		// Resets autofire state so nothing carries over from the previous run.
 		pauseAutoFire = -1;
 		forcedAutoFireNb = -1;
-		LaunchSnake(base.transform.position);
+		LaunchSnake(transform.position);
 	}
 
 	public bool CanHit(Ball ball)
@@ -151,21 +151,21 @@ public class Paddle : MonoBehaviour
 		{
 			// A forced count of 0 or less falls back to the chain length, capped at maxBallFired
 			// (25).
-			int num = (forcedAutoFireNb > 0) ? forcedAutoFireNb : BallCount;
-			if (num > maxBallFired)
+			int count = (forcedAutoFireNb > 0) ? forcedAutoFireNb : BallCount;
+			if (count > maxBallFired)
 			{
-				num = maxBallFired;
+				count = maxBallFired;
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < count; i++)
 			{
 				Ball ball = BallFactory.Instance.CreateBall();
 				ball.GetComponent<Collider>().material = ball.BouncyBall;
 				ball.movementController.Active = false;
 				ball.Paddle = this;
-				ball.showNow(show: false);
-				ball.transform.position = base.transform.position;
+				ball.showNow(false);
+				ball.transform.position = transform.position;
 				ball.setAsFireBall(i);
-				ball.fire(i, base.transform);
+				ball.fire(i, transform);
 			}
 		}
 	}
@@ -198,10 +198,10 @@ public class Paddle : MonoBehaviour
 		pauseAutoFire = 15;
 		// Refreshes the trail from the current head before that head is removed.
 		UpdateSnake();
-		Vector3 vector = Vector3.zero;
+		Vector3 oldHeadPosition = Vector3.zero;
 		if (balls.Count > 0)
 		{
-			vector = balls[0].movementController.Position_Visual;
+			oldHeadPosition = balls[0].movementController.Position_Visual;
 			balls.RemoveAt(0);
 		}
 		if (balls.Count <= 0)
@@ -214,8 +214,8 @@ public class Paddle : MonoBehaviour
 			{
 				// Only a strictly higher score is saved and submitted; an equal score changes
 				// nothing.
-				int @int = PlayerPrefs.GetInt("BestScore");
-				if (ScoreManager.Instance.Score > @int)
+				int bestScore = PlayerPrefs.GetInt("BestScore");
+				if (ScoreManager.Instance.Score > bestScore)
 				{
 					PlayerPrefs.SetInt("BestScore", ScoreManager.Instance.Score);
 					// The rate prompt appears only on a new best and after more than 14 games.
@@ -241,28 +241,27 @@ public class Paddle : MonoBehaviour
 				// The score is credited as coins on every game over, best score or not.
 				LanreTiaAnalyticsManager.Instance.TrackCurrency(GameAnalyticsEvents.Earn_currency, ScoreManager.Instance.Score);
 				PlayerManager.Instance.updateMoney(ScoreManager.Instance.Score);
-				lastPositionForRevive = base.transform.position;
+				lastPositionForRevive = transform.position;
 				MainLoop.Instance.StartGameOverScreen();
 			}
 		}
 		else
 		{
-			Vector3 vector2 = balls[0].movementController.Position_Visual;
-			Vector3 vector3 = vector - vector2;
-			Vector3 normalized = vector3.normalized;
-			int num = 0;
+			Vector3 newHeadPosition = balls[0].movementController.Position_Visual;
+			Vector3 backward = (oldHeadPosition - newHeadPosition).normalized;
+			int lastAhead = 0;
 			// Finds the trail points still ahead of the new head along the new-to-old direction;
 			// all but the last are removed, and the last is overwritten with the head position.
-			for (int i = 0; i < points.Count && !(Vector3.Dot(vector2 - points[i], normalized) >= 0f); i++)
+			for (int i = 0; i < points.Count && Vector3.Dot(newHeadPosition - points[i], backward) < 0f; i++)
 			{
-				num = i;
+				lastAhead = i;
 			}
-			points.RemoveRange(0, num);
+			points.RemoveRange(0, lastAhead);
 			// Keeps the old head's x so the chain does not jump sideways.
-			vector2.x = vector.x;
-			balls[0].movementController.Position_Visual = vector2;
+			newHeadPosition.x = oldHeadPosition.x;
+			balls[0].movementController.Position_Visual = newHeadPosition;
 			// Relies on points never being empty; LaunchSnake always adds two points.
-			points[0] = vector2;
+			points[0] = newHeadPosition;
 			UpdateSnake();
 			SetMainBall();
 		}
@@ -282,15 +281,15 @@ public class Paddle : MonoBehaviour
 		valueTextComponent.text = BallCount.ToString();
 		if (MainBall != null)
 		{
-			base.transform.position = mainBall.transform.position;
+			transform.position = mainBall.transform.position;
 		}
 	}
 
 	private void LateUpdate()
 	{
-		if ((bool)mainBall)
+		if (mainBall)
 		{
-			base.transform.position = mainBall.transform.position;
+			transform.position = mainBall.transform.position;
 		}
 		UpdateText();
 		UpdateSnake();
@@ -321,7 +320,7 @@ public class Paddle : MonoBehaviour
 		else
 		{
 			Debug.LogWarning("A singleton can only be instantiated once!");
-			UnityEngine.Object.Destroy(base.gameObject);
+			UnityEngine.Object.Destroy(gameObject);
 		}
 	}
 
@@ -356,35 +355,33 @@ public class Paddle : MonoBehaviour
 		{
 			points.Insert(1, points[0]);
 		}
-		int num = 1;
-		float num2 = spacing * mainBall.relativeSizeFactor + MainBallSpacing;
+		int ballIndex = 1;
+		float gap = spacing * mainBall.relativeSizeFactor + MainBallSpacing;
 		int i;
-		for (i = 0; i < points.Count - 1 && num < balls.Count; i++)
+		for (i = 0; i < points.Count - 1 && ballIndex < balls.Count; i++)
 		{
-			Vector3 vector = points[i];
-			Vector3 vector2 = points[i + 1];
-			Vector3 vector3 = vector2 - vector;
-			float num3 = vector3.magnitude;
-			if (num3 > 0f)
+			Vector3 segmentStart = points[i];
+			Vector3 segment = points[i + 1] - segmentStart;
+			float segmentLeft = segment.magnitude;
+			if (segmentLeft > 0f)
 			{
-				Vector3 vector4 = vector2 - vector;
-				Vector3 vector5 = vector4.normalized;
-				Vector3 vector6 = vector;
-				while (num2 <= num3 && num < balls.Count)
+				Vector3 direction = segment.normalized;
+				Vector3 placed = segmentStart;
+				while (gap <= segmentLeft && ballIndex < balls.Count)
 				{
-					vector6 += vector5 * num2;
-					num3 -= num2;
-					balls[num].transform.position = vector6;
-					num2 = spacing * balls[num].relativeSizeFactor + DefaultBallSpacing;
-					num++;
+					placed += direction * gap;
+					segmentLeft -= gap;
+					balls[ballIndex].transform.position = placed;
+					gap = spacing * balls[ballIndex].relativeSizeFactor + DefaultBallSpacing;
+					ballIndex++;
 				}
 				// Carries the unused part of the gap into the next segment.
-				num2 -= num3;
+				gap -= segmentLeft;
 			}
 		}
 		// Balls that do not fit on the trail are stacked on its oldest point.
 		Vector3 position = points[points.Count - 1];
-		for (int j = num; j < balls.Count; j++)
+		for (int j = ballIndex; j < balls.Count; j++)
 		{
 			balls[j].transform.position = position;
 		}

@@ -27,16 +27,16 @@ public class ReviveButton : MonoBehaviour
 	private void Start()
 	{
 		// The sibling index sets the open delay, and only the last sibling gets the looping shake.
-		index = base.transform.GetSiblingIndex();
-		lastIndex = base.transform.parent.childCount - 1;
+		index = transform.GetSiblingIndex();
+		lastIndex = transform.parent.childCount - 1;
 		img = GetComponent<Image>();
 		// The size at start is treated as the scale-1 size by animScale.
-		finalSizeDelta = base.transform.GetComponent<RectTransform>().sizeDelta;
-		if ((bool)counter && type == ReviveType.Buy)
+		finalSizeDelta = transform.GetComponent<RectTransform>().sizeDelta;
+		if (counter && type == ReviveType.Buy)
 		{
 			updateBuyCounterText();
 		}
-		if (!MainLoop.Instance.gameConfig.withAds && (bool)img)
+		if (!MainLoop.Instance.gameConfig.withAds && img)
 		{
 			img.color = Color.white;
 		}
@@ -62,7 +62,7 @@ public class ReviveButton : MonoBehaviour
 			}
 			else
 			{
-				base.gameObject.SetActive(value: false);
+				gameObject.SetActive(false);
 			}
 		}
 		else
@@ -75,18 +75,18 @@ public class ReviveButton : MonoBehaviour
 	{
 		counter.text = PlayerDataManager.playerData.life.ToString();
 		// With no lives, the subText is shown and the layout is pulled up further.
-		bool flag = PlayerDataManager.playerData.life <= 0;
-		subText.gameObject.SetActive(flag);
-		VerticalLayoutGroup component = base.transform.GetComponent<VerticalLayoutGroup>();
-		if ((bool)component)
+		bool noLives = PlayerDataManager.playerData.life <= 0;
+		subText.gameObject.SetActive(noLives);
+		VerticalLayoutGroup layout = transform.GetComponent<VerticalLayoutGroup>();
+		if (layout)
 		{
-			if (flag)
+			if (noLives)
 			{
-				component.padding.top = -84;
+				layout.padding.top = -84;
 			}
 			else
 			{
-				component.padding.top = -17;
+				layout.padding.top = -17;
 			}
 		}
 	}
@@ -97,25 +97,24 @@ public class ReviveButton : MonoBehaviour
 		Color color = img.color;
 		img.color = Color.white;
 		img.DOColor(color, duration);
-		float num = 0.2f;
-		Vector3 lsc = Vector3.one;
+		float punch = 0.2f;
 		// Scale is set back to one once the punch completes.
-		base.transform.DOPunchScale(new Vector3(num, num, num), 0.4f, 0).OnComplete(delegate
+		transform.DOPunchScale(new Vector3(punch, punch, punch), duration, 0).OnComplete(delegate
 		{
-			base.transform.localScale = lsc;
+			transform.localScale = Vector3.one;
 		});
 	}
 
 	public void ReviveClicked()
 	{
 		Debug.Log("Revive Clicked");
-		MainLoop.Instance.playCelebrationFx(base.transform.position, Color.white, 0.7f);
+		MainLoop.Instance.playCelebrationFx(transform.position, Color.white, 0.7f);
 		// A buy button with no lives stays visible, because the click opens the life pack purchase
 		// instead of reviving.
 		if (type != ReviveType.Buy || PlayerDataManager.playerData.life > 0)
 		{
 			animScale(Vector3.zero);
-			base.gameObject.SetActive(value: false);
+			gameObject.SetActive(false);
 		}
 		if (type == ReviveType.Watch)
 		{
@@ -148,23 +147,23 @@ public class ReviveButton : MonoBehaviour
 	{
 		Sequence sequence = DOTween.Sequence();
 		// Staggered start: index 0 opens after 0.2s, index 1 after 1.3s.
-		float num = 0.2f + 1.1f * (float)index;
-		base.gameObject.SetActive(value: false);
-		sequence.AppendInterval(num);
+		float delay = 0.2f + 1.1f * index;
+		gameObject.SetActive(false);
+		sequence.AppendInterval(delay);
 		sequence.AppendCallback(delegate
 		{
 			float duration = 0.4f;
 			// Reads the scale before zeroing it, so animScale grows back to the original.
-			Vector3 localScale = base.transform.localScale;
-			if ((bool)base.transform)
+			Vector3 localScale = transform.localScale;
+			if (transform)
 			{
-				base.transform.localScale = Vector3.zero;
-				base.transform.GetComponent<RectTransform>().sizeDelta = Vector2.zero;
+				transform.localScale = Vector3.zero;
+				transform.GetComponent<RectTransform>().sizeDelta = Vector2.zero;
 			}
-			base.gameObject.SetActive(value: true);
-			Image component = GetComponent<Image>();
-			Color color3 = (component.color = new Color(component.color.r, component.color.g, component.color.b, 0f));
-			component.DOFade(1f, duration);
+			gameObject.SetActive(true);
+			Image image = GetComponent<Image>();
+			image.color = new Color(image.color.r, image.color.g, image.color.b, 0f);
+			image.DOFade(1f, duration);
 			animScale(localScale);
 		});
 		// The last button shakes every 2s, under the id "ReviveLoopAnim".
@@ -175,9 +174,9 @@ public class ReviveButton : MonoBehaviour
 			{
 				DOTween.Sequence().AppendCallback(delegate
 				{
-					if ((bool)base.transform)
+					if (transform)
 					{
-						base.transform.DOShakeRotation(0.5f, 10f, 10, 90f);
+						transform.DOShakeRotation(0.5f, 10f, 10, 90f);
 						MainLoop.Instance.programLightHapticImpact();
 					}
 				}).AppendInterval(2f)
@@ -191,11 +190,11 @@ public class ReviveButton : MonoBehaviour
 	public void animScale(Vector3 endValue)
 	{
 		float duration = 0.4f;
-		base.transform.DOScale(endValue, duration).OnUpdate(delegate
+		transform.DOScale(endValue, duration).OnUpdate(delegate
 		{
 			// sizeDelta follows the x scale, so layout space shrinks with it; scale 0.5 gives half
 			// of finalSizeDelta.
-			base.transform.GetComponent<RectTransform>().sizeDelta = finalSizeDelta * base.transform.localScale.x;
+			transform.GetComponent<RectTransform>().sizeDelta = finalSizeDelta * transform.localScale.x;
 		});
 	}
 }

@@ -29,8 +29,8 @@ public class ReviveManager : MonoBehaviour
 		// With revives off, both buttons are hidden once at Awake.
 		if (!MainLoop.Instance.gameConfig.withRevives)
 		{
-			buyButton.gameObject.SetActive(value: false);
-			watchButton.gameObject.SetActive(value: false);
+			buyButton.gameObject.SetActive(false);
+			watchButton.gameObject.SetActive(false);
 		}
 	}
 
@@ -39,14 +39,14 @@ public class ReviveManager : MonoBehaviour
 		// Checked on every enable, so the watch button is hidden whenever ads are off.
 		if (!MainLoop.Instance.gameConfig.withAds)
 		{
-			watchButton.gameObject.SetActive(value: false);
+			watchButton.gameObject.SetActive(false);
 		}
 		if (MainLoop.Instance.gameConfig.withRevives)
 		{
-			Vector3 localPosition = base.transform.localPosition;
+			Vector3 localPosition = transform.localPosition;
 			// Shifts right by 5 when both buttons are shown; otherwise it is centred at 0.
-			localPosition.x = ((!(buyButton.gameObject.activeSelf && watchButton.gameObject.activeSelf)) ? 0f : 5f);
-			base.transform.localPosition = localPosition;
+			localPosition.x = (buyButton.gameObject.activeSelf && watchButton.gameObject.activeSelf) ? 5f : 0f;
+			transform.localPosition = localPosition;
 		}
 	}
 
@@ -55,7 +55,7 @@ public class ReviveManager : MonoBehaviour
 		buyButton.updateBuyCounterText();
 		buyButton.playBuyPackAnim();
 		// The buy button is shown again after its counter is refreshed.
-		buyButton.gameObject.SetActive(value: true);
+		buyButton.gameObject.SetActive(true);
 		MainLoop.Instance.playMegaCelebrationFx(buyButton.transform.position);
 	}
 }

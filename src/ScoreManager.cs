@@ -37,12 +37,12 @@ public class ScoreManager : MonoBehaviour
 		}
 	}
 
-	public void AddScore(int num)
+	public void AddScore(int points)
 	{
 		// Points only count in the Game state.
 		if (MainLoop.Instance.GetGameState() == GameState.Game)
 		{
-			score += num;
+			score += points;
 			scoreDirty = true;
 		}
 	}
@@ -60,25 +60,25 @@ public class ScoreManager : MonoBehaviour
 	/// Examples: 9999 gives "9,999", 12345 gives "12K", 250000 gives "250K", 15000000 gives "15M",
 	/// 123456789 gives "123M".
 	/// </summary>
-	public static string KiloFormat(float num)
+	public static string KiloFormat(float value)
 	{
-		if ((double)num >= 100000000.0)
+		if (value >= 100000000f)
 		{
-			return Math.Floor(num / 1000000f).ToString("#,0M");
+			return Math.Floor(value / 1000000f).ToString("#,0M");
 		}
-		if ((double)num >= 10000000.0)
+		if (value >= 10000000f)
 		{
-			return Math.Floor(num / 1000000f).ToString("0.#") + "M";
+			return Math.Floor(value / 1000000f).ToString("0.#") + "M";
 		}
-		if ((double)num >= 100000.0)
+		if (value >= 100000f)
 		{
-			return Math.Floor(num / 1000f).ToString("#,0K");
+			return Math.Floor(value / 1000f).ToString("#,0K");
 		}
-		if ((double)num >= 10000.0)
+		if (value >= 10000f)
 		{
-			return Math.Floor(num / 1000f).ToString("0.#") + "K";
+			return Math.Floor(value / 1000f).ToString("0.#") + "K";
 		}
-		return num.ToString("#,0");
+		return value.ToString("#,0");
 	}
 
 	public void showScore(bool show)
