@@ -16,8 +16,8 @@ public class BallMovement : MonoBehaviour
     public int MaxHorizontalSpeed = 22;
     public int VerticalSpeed = 7;
     private float PaddleMoveSpeed = 116.0f;
-    private Vector3 verticalVelocity = new Vector3(0f,0f,0f);
-    private Vector3 mouseVelocity = new Vector3(0f, 0f, 0f);
+    private Vector3 verticalVelocity = Vector3.zero;
+    private Vector3 mouseVelocity = Vector3.zero;
     private bool tapInProgress = false;
     private int originalSpeed = 0;
     private Camera mainCamera;

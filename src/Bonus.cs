@@ -20,7 +20,7 @@ public class Bonus : Collectible
             // Rotates to 180 degrees and back, one second each way, forever.
             Sequence rotationSequence = DOTween.Sequence()
                 .Append(transform.DORotate(new Vector3(0, 0, 180), interval, RotateMode.Fast))
-                .Append(transform.DORotate(new Vector3(0, 0, 0), interval, RotateMode.Fast))
+                .Append(transform.DORotate(Vector3.zero, interval, RotateMode.Fast))
                 .SetLoops(-1);
 
             Sequence s = GenerateInvinsibleAnimOnImage(GetComponent<Image>(), 0);

@@ -21,7 +21,7 @@ public class MixerFactory : Pool<Mixer>
 		else
 		{
 			Debug.LogWarning("A singleton can only be instantiated once!");
-			Object.Destroy(base.gameObject);
+			Object.Destroy(gameObject);
 			return;
 		}
 		base.Awake();
@@ -31,7 +31,7 @@ public class MixerFactory : Pool<Mixer>
 	{
 		Mixer mixer = CreatePoolInstance();
 		mixer.transform.SetParent(mixersRoot, worldPositionStays: false);
-		mixer.gameObject.SetActive(value: true);
+		mixer.gameObject.SetActive(true);
 		return mixer;
 	}
 

@@ -18,16 +18,16 @@ public class NotificationShake : MonoBehaviour
 	{
 		// Pops in from zero scale; OnDisable resets the scale to zero, so each enable replays the
 		// pop.
-		DOTween.Sequence().AppendInterval(StartDelay).Append(base.transform.DOScale(new Vector3(1f, 1f, 1f), 0.8f).SetEase(Ease.OutBounce)).SetId("NotifShakeAnim");
+		DOTween.Sequence().AppendInterval(StartDelay).Append(transform.DOScale(Vector3.one, 0.8f).SetEase(Ease.OutBounce)).SetId("NotifShakeAnim");
 		// The shake starts 0.5s after the pop begins; it, its loop and the pop carry an id so
 		// OnDisable can kill them by id.
 		DOTween.Sequence().AppendInterval(StartDelay + 0.5f).SetId("NotifShakeAnim").AppendCallback(delegate
 		{
 			NewText.Activate();
-			DOTween.Sequence().Append(base.transform.DORotate(new Vector3(0f, 0f, RotateValue * -1f), RotateTime)).Append(base.transform.DORotate(new Vector3(0f, 0f, RotateValue), RotateTime))
-				.Append(base.transform.DORotate(new Vector3(0f, 0f, RotateValue * -1f), RotateTime))
-				.Append(base.transform.DORotate(new Vector3(0f, 0f, RotateValue), RotateTime))
-				.Append(base.transform.DORotate(new Vector3(0f, 0f, 0f), RotateTime))
+			DOTween.Sequence().Append(transform.DORotate(new Vector3(0f, 0f, RotateValue * -1f), RotateTime)).Append(transform.DORotate(new Vector3(0f, 0f, RotateValue), RotateTime))
+				.Append(transform.DORotate(new Vector3(0f, 0f, RotateValue * -1f), RotateTime))
+				.Append(transform.DORotate(new Vector3(0f, 0f, RotateValue), RotateTime))
+				.Append(transform.DORotate(Vector3.zero, RotateTime))
 				.AppendInterval(TimeGapAfterRotate)
 				.SetLoops(-1)
 				.SetId("NotifShakeAnim");
@@ -36,7 +36,7 @@ public class NotificationShake : MonoBehaviour
 
 	private void OnDisable()
 	{
-		base.transform.localScale = Vector3.zero;
+		transform.localScale = Vector3.zero;
 		NewText.Deactivate();
 		DOTween.Kill("NotifShakeAnim");
 	}

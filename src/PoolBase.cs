@@ -13,7 +13,7 @@ public abstract class PoolBase : MonoBehaviour
 			instance.transform.localPosition = Vector3.zero;
 			instance.PoolInstanceIsDestroyed = true;
 			instance.OnDestroy_Pool();
-			instance.gameObject.SetActive(value: false);
+			instance.gameObject.SetActive(false);
 		}
 	}
 
@@ -21,7 +21,7 @@ public abstract class PoolBase : MonoBehaviour
 	{
 		if (instance.CanDestroy)
 		{
-			instance.transform.SetParent(base.transform, worldPositionStays: false);
+			instance.transform.SetParent(transform, worldPositionStays: false);
 		}
 	}
 }
