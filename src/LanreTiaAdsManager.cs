@@ -729,17 +729,17 @@ public class LanreTiaAdsManager : GenericSingleton<LanreTiaAdsManager>
         Debug.Log("**********************************************************************OnInterstitialShownEvent ");
     }
 
-    private void OnBannerAdCollapsed(string obj)
+    private void OnBannerAdCollapsed(string adUnitId)
     {
         Debug.Log("**********************************************************************OnBannerAdCollapsed ");
     }
 
-    private void OnBannerAdExpanded(string obj)
+    private void OnBannerAdExpanded(string adUnitId)
     {
         Debug.Log("**********************************************************************OnBannerAdExpanded ");
     }
 
-    private void OnBannerClicked(string obj)
+    private void OnBannerClicked(string adUnitId)
     {
         Debug.Log("**********************************************************************OnBannerClicked ");
     }
@@ -759,7 +759,7 @@ public class LanreTiaAdsManager : GenericSingleton<LanreTiaAdsManager>
         OnBannerFailed.Invoke();
     }
 
-    private void OnBannerAdLoaded(string arg1, float arg2)
+    private void OnBannerAdLoaded(string adUnitId, float height)
     {
         Debug.Log("**********************************************************************OnBannerAdLoaded ");
         IsBannerAdReady = true;

@@ -448,10 +448,10 @@ public class MainLoop : MonoBehaviour
 		{
 			// Position and value are copied into locals before Kill so the delayed callbacks still
 			// have them after the block is gone. Each loop pass captures its own pair.
-			Vector3 posi = blocks[i].transform.position;
+			Vector3 position = blocks[i].transform.position;
 			int value = blocks[i].getOriginalValue();
 			destroyInSequence.AppendCallback(() => {
-				Block.createKillVFX(posi, value);
+				Block.createKillVFX(position, value);
 				Instance.programHighHapticImpactThisFrame();
 			});
 			destroyInSequence.AppendInterval(0.08f);
@@ -530,7 +530,7 @@ public class MainLoop : MonoBehaviour
             // Caps the count-up at TotalMaxDuration seconds by stepping in chunks. With speed 0.01
             // and max 2, a score of 500 gives parts = ceil(500/200) = 3, so about 167 steps
             // instead of 501. Scores up to 200 step by 1.
-            parts = Math.Max(1, (int)Math.Ceiling((float)finalScore/(TotalMaxDuration/(float)speed)));
+            parts = Math.Max(1, (int)Math.Ceiling(finalScore/(TotalMaxDuration/speed)));
         }
 		// The loop may stop short of finalScore when parts does not divide it, which is why the
 		// exact final value is written again after the loop.
@@ -627,8 +627,7 @@ public class MainLoop : MonoBehaviour
 			Color color = image.color;
 			color.a = from;
 			image.color = color;
-			Color temp = new Color(color.r, color.g, color.b, to);
-			image.DOColor(temp, duration);
+			image.DOColor(new Color(color.r, color.g, color.b, to), duration);
 		}
 	}
 
@@ -714,13 +713,13 @@ public class MainLoop : MonoBehaviour
 		if (!skyboxAnim) {
 			skyboxAnim = true;
 			float duration = 20f;
-			float d1 = 10f;
+			float peakExponent = 10f;
 			Sequence seq = DOTween.Sequence();
 			seq.AppendCallback(() => {
 				skyboxMat.SetFloat(exponentTag, initExponent);
 				// Intro eases exponent to 5 and colors to a1/a2 over 20 s, then hands over to the
 				// endless yoyo loop.
-				skyboxMat.DOFloat(d1/2f, exponentTag, duration);
+				skyboxMat.DOFloat(peakExponent/2f, exponentTag, duration);
 
 				skyboxMat.SetColor(color1Tag, InitColor1);
 				skyboxMat.SetColor(color2Tag, InitColor2);
@@ -735,11 +734,11 @@ public class MainLoop : MonoBehaviour
 	}
 
 	public void startMainSkyboxAnim() {
-		float d1 = 10f;
+		float from = 10f;
 		float to = -0.47f;
 		float duration = 20f;
 
-        skyboxMat.SetFloat(exponentTag, d1);
+        skyboxMat.SetFloat(exponentTag, from);
 		skyboxMat.DOFloat(to, exponentTag, duration).SetLoops(-1, LoopType.Yoyo);
 
 		duration = 6f;
