@@ -19,6 +19,6 @@ public class AndroidGraphicsBucket : ScriptableObject
         return UnityEngine.SystemInfo.graphicsMemorySize >= GraphicsMemorySize &&
             UnityEngine.SystemInfo.systemMemorySize >= SystemMemorySize &&
             UnityEngine.SystemInfo.processorCount >= ProcessorCount &&
-            !(UnityEngine.SystemInfo.graphicsShaderLevel < ShaderLevel);
+            UnityEngine.SystemInfo.graphicsShaderLevel >= ShaderLevel;
     }
 }

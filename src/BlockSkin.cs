@@ -109,10 +109,10 @@ public class BlockSkin : Block
             // so this stops every tile's loader.
             DOTween.Kill("LoaderAnim");
             loader.Activate();
-            var img = loader.transform.GetChild(0);
+            var loaderIcon = loader.transform.GetChild(0);
 
             // One turn per second forever, run on the fixed update.
-            img.transform.DOLocalRotate(new Vector3(0, 0, -360), 1f, RotateMode.LocalAxisAdd)
+            loaderIcon.DOLocalRotate(new Vector3(0, 0, -360), 1f, RotateMode.LocalAxisAdd)
             .SetEase(Ease.Linear).SetUpdate(UpdateType.Fixed).SetLoops(-1, LoopType.Restart).SetId("LoaderAnim");
         }
         else
@@ -232,8 +232,8 @@ public class BlockSkin : Block
         blockColor = BlockColorManager.Instance.GetBlockSkinColor(index);
         colorImage.color = blockColor;
 
-        int valueIncrement = getCost(Value);
-        valueTextComponent.text = ScoreManager.KiloFormat(valueIncrement);
+        int displayedCost = getCost(Value);
+        valueTextComponent.text = ScoreManager.KiloFormat(displayedCost);
     }
 
     public void unlockNow(bool withSelection)

@@ -662,7 +662,7 @@ public class LanreTiaAdsManager : GenericSingleton<LanreTiaAdsManager>
     /// </summary>
     bool HasReceivedReward;
 
-    void OnRewardedVideoReceivedRewardEvent(string adUnitId, string label, float amountStr)
+    void OnRewardedVideoReceivedRewardEvent(string adUnitId, string label, float amount)
     {
         Debug.Log("**********************************************************************OnRewardedVideoReceivedRewardEvent ");
         IsRewardedVideoRequesting = false;

@@ -53,10 +53,9 @@ public class LanreTiaPlayerData{
 	public LanreTiaPlayerData()
 	{
 		IsVibrationOn = true;
-		Dictionary<LanreTiaAudioController.EAudioLayer, bool> audioLayerToogle = new Dictionary<LanreTiaAudioController.EAudioLayer, bool>();
-		audioLayerToogle.Add(LanreTiaAudioController.EAudioLayer.Music, true);
-		audioLayerToogle.Add(LanreTiaAudioController.EAudioLayer.Sound, true);
-		AudioLayerToggle = audioLayerToogle;
+		AudioLayerToggle = new Dictionary<LanreTiaAudioController.EAudioLayer, bool>();
+		AudioLayerToggle.Add(LanreTiaAudioController.EAudioLayer.Music, true);
+		AudioLayerToggle.Add(LanreTiaAudioController.EAudioLayer.Sound, true);
 		RewardedVideosLeft = new Dictionary<string, int>();
 
 		TimeSpentInGame = 0f;

@@ -60,7 +60,7 @@ public class MainLoop : MonoBehaviour
 	public bool inOptions;
 	public bool continueUIState;
 	private float TotalMaxDuration = 2;
-	private float speed = 0.01f;
+	private float stepInterval = 0.01f;
 	public ParticleSystem Confetti;
 
 	private MoreMountains.NiceVibrations.HapticTypes HapticImpactThisFrame = MoreMountains.NiceVibrations.HapticTypes.None;
@@ -526,16 +526,16 @@ public class MainLoop : MonoBehaviour
 		Sequence seq = DOTween.Sequence();
         int finalScore = ScoreManager.Instance.Score;
 		int parts = 1;
-        if (speed * finalScore > TotalMaxDuration) {
-            // Caps the count-up at TotalMaxDuration seconds by stepping in chunks. With speed 0.01
-            // and max 2, a score of 500 gives parts = ceil(500/200) = 3, so about 167 steps
-            // instead of 501. Scores up to 200 step by 1.
-            parts = Math.Max(1, (int)Math.Ceiling(finalScore/(TotalMaxDuration/speed)));
+        if (stepInterval * finalScore > TotalMaxDuration) {
+            // Caps the count-up at TotalMaxDuration seconds by stepping in chunks. With
+            // stepInterval 0.01 and max 2, a score of 500 gives parts = ceil(500/200) = 3, so
+            // about 167 steps instead of 501. Scores up to 200 step by 1.
+            parts = Math.Max(1, (int)Math.Ceiling(finalScore/(TotalMaxDuration/stepInterval)));
         }
 		// The loop may stop short of finalScore when parts does not divide it, which is why the
 		// exact final value is written again after the loop.
 		for (int i = 0; i < finalScore + 1; i += parts) {
-			seq.Append(GameOverScore.DOText(i.ToString(), speed/2, true, ScrambleMode.None));
+			seq.Append(GameOverScore.DOText(i.ToString(), stepInterval/2, true, ScrambleMode.None));
 			// Note index rises by one per 100*parts points shown, so the pitch climb stays about
 			// the same length whatever the score. For parts 3 and i = 450 the index is 1.
 			int index = (int)(i / (100.0f*parts));
@@ -543,10 +543,10 @@ public class MainLoop : MonoBehaviour
 				AudioManager.Instance.playScoreNote(index);
 				Instance.programLightHapticImpact();
 			});
-			seq.AppendInterval(speed);
+			seq.AppendInterval(stepInterval);
 		}
 
-		seq.Append(GameOverScore.DOText(finalScore.ToString(), speed/2, true, ScrambleMode.None));
+		seq.Append(GameOverScore.DOText(finalScore.ToString(), stepInterval/2, true, ScrambleMode.None));
 		seq.AppendCallback(() => {
 			AudioManager.Instance.playCollectStar();
 			Instance.programSuccessHapticImpactThisFrame();
@@ -620,8 +620,8 @@ public class MainLoop : MonoBehaviour
 		}
 	}
 
-	public void fadeImage(GameObject obj, float from, float to, float duration) {
-		Image image = obj.GetComponentInChildren<Image>();
+	public void fadeImage(GameObject target, float from, float to, float duration) {
+		Image image = target.GetComponentInChildren<Image>();
 		if (image)
 		{
 			Color color = image.color;
@@ -933,7 +933,7 @@ public class MainLoop : MonoBehaviour
 	}
 
 	public void playBottomVFX() {
-		GameObject bottomVFX =  Instantiate(Prefab_BottomVFX, Parent_BottomVFX.transform);
+		Instantiate(Prefab_BottomVFX, Parent_BottomVFX.transform);
 	}
 
 	#endregion

@@ -27,8 +27,7 @@ public class OptionsUI : UIPanel {
     bool  moveLogoDone;
 
     private void OnEnable(){
-        // Deactivate is an extension method that is not shown here. Line 54 also turns the object
-        // off directly when ads are disabled.
+        // The withAds check below also turns the object off directly when ads are disabled.
         RestorePurchasesButton.Deactivate();
         moveLogoDone = false;
         // Premium offers are shown and animated only for players who have not bought ad removal;
@@ -82,9 +81,9 @@ public class OptionsUI : UIPanel {
             setDefaulPos = true;
         }
         if(setDefaulPos){
-            Vector3 logoPosition = OptionList.transform.localPosition;
-            logoPosition.y = 0;
-            OptionList.transform.localPosition = logoPosition;
+            Vector3 optionListPosition = OptionList.transform.localPosition;
+            optionListPosition.y = 0;
+            OptionList.transform.localPosition = optionListPosition;
             RectTransform rectTr = OptionList.GetComponent<RectTransform>();
             Vector2  rectSize = rectTr.sizeDelta;
             rectSize.y = 1000;
@@ -118,8 +117,8 @@ public class OptionsUI : UIPanel {
         }
     }
 
-    private void programImageFade(GameObject obj, float duration){
-        Image img = obj.GetComponent<Image>();
+    private void programImageFade(GameObject target, float duration){
+        Image img = target.GetComponent<Image>();
         // Tween to alpha 0 over zero time, then fade back to 1 over half the given duration; a
         // duration of 0.7 gives a 0.35 second fade-in, so the fade ends before the shake or scale
         // tweens that share the same duration.
@@ -190,8 +189,7 @@ public class OptionsUI : UIPanel {
         if (PlayerDataManager.playerData.IsRated && !IsPanelActive)
             return;
 
-        var appurl = string.Empty;
-        appurl =
+        var appurl =
             string.Format("market://details?id={0}", Application.identifier);
 
         // showing prompt whether user liked or not

@@ -196,22 +196,22 @@ public class ShopManager : MonoBehaviour
     /// </summary>
     public bool newItemPurchasable()
     {
-        int cost = 50;
+        int tier = 50;
         for (int i = 1; i < PlayerDataManager.playerData.shopValues.Count; i++)
         {
             if (PlayerDataManager.playerData.shopValues[i] > 0)
             {
-                cost = PlayerDataManager.playerData.shopValues[i];
+                tier = PlayerDataManager.playerData.shopValues[i];
                 break;
             }
         }
 
-        return PlayerDataManager.playerData.money >= getCost(cost);
+        return PlayerDataManager.playerData.money >= getCost(tier);
     }
 
     public void updateWalletMoneyDisplayed()
     {
-        Instance.walletMoney.text = "" + ScoreManager.KiloFormat(PlayerDataManager.playerData.money);
+        Instance.walletMoney.text = ScoreManager.KiloFormat(PlayerDataManager.playerData.money);
 
         if (MainLoop.currentSkin)
         {
