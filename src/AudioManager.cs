@@ -145,10 +145,10 @@ public class AudioManager : MonoBehaviour
             {
                 int oct = 1;
                 // Per-iteration locals give each callback its own captured values.
-                int scale = i;
+                int scaleStep = i;
                 float volume = 0.4f + i * .4f / 7f;
 
-                s.AppendCallback(() => { synth.NoteOn(getNote(oct, scale), volume, .14f); })
+                s.AppendCallback(() => { synth.NoteOn(getNote(oct, scaleStep), volume, .14f); })
                     .AppendInterval(.14f);
             }
 

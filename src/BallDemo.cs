@@ -10,9 +10,9 @@ public class BallDemo : Ball
     void Start ()
     {
         // The skin is expected on the grandparent.
-        BlockSkin bs = transform.parent.parent.GetComponent<BlockSkin>();
-        if (bs && bs.skin)
-            bs.skin.applySkin(this);
+        BlockSkin blockSkin = transform.parent.parent.GetComponent<BlockSkin>();
+        if (blockSkin && blockSkin.skin)
+            blockSkin.skin.applySkin(this);
 
 		// placement
 		int order = transform.GetSiblingIndex(); // order in the hierarchy
@@ -20,7 +20,7 @@ public class BallDemo : Ball
         // offsets of 12, 24, 12, 0.
         int loopLimit = 2;
 
-        float dt = .6f;
+        float swingDuration = .6f;
 
         if (order > 0 && withDanceAnim)
         {
@@ -32,7 +32,7 @@ public class BallDemo : Ball
             // swings evenly around where it was placed.
             transform.DOMoveX(-offset, 0f)
                 .SetRelative();
-            transform.DOMoveX(2f * offset, dt)
+            transform.DOMoveX(2f * offset, swingDuration)
                 .SetRelative()
                 .SetEase(Ease.OutSine)
                 .SetLoops(-1, LoopType.Yoyo);

@@ -86,26 +86,26 @@ public class BallItem : SpawnItem
 
 	#region Unity messages
 
-	void OnTriggerEnter(Collider collider)
+	void OnTriggerEnter(Collider other)
 	{
-		if(collider.tag == Ball.BallTag)
+		if(other.tag == Ball.BallTag)
         {
-            Ball b = collider.gameObject.GetComponent<Ball>();
-            if (b != null)
+            Ball ball = other.gameObject.GetComponent<Ball>();
+            if (ball != null)
             {
                 // Fire balls pass through unless fireSensible. Sensible items are destroyed by
                 // fire balls without giving anything.
-                if (b.type == Ball.BallType.FireBall && !fireSensible)
+                if (ball.type == Ball.BallType.FireBall && !fireSensible)
                 {
                     return;
                 }
 
-                if (b.type != Ball.BallType.FireBall && MainLoop.Instance.GetGameState() == GameState.Game)
+                if (ball.type != Ball.BallType.FireBall && MainLoop.Instance.GetGameState() == GameState.Game)
                 {
                     // given stops several balls touching before removal from each giving Value.
                     if (!given)
                     {
-                        b.Paddle.Give(Value);
+                        ball.Paddle.Give(Value);
                         given = true;
                     }
 

@@ -74,7 +74,7 @@ public class BallMovement : MonoBehaviour
         {
             if (pressed && MainLoop.Instance.GetGameState() == GameState.Game)
             {
-                mousePreviousPos = (Vector2)mainCamera.ScreenToWorldPoint((Vector3)Input.mousePosition);
+                mousePreviousPos = mainCamera.ScreenToWorldPoint(Input.mousePosition);
                 tapInProgress = true;
                 Paddle.Instance.startAutoFire(-1);
             }
@@ -88,7 +88,7 @@ public class BallMovement : MonoBehaviour
             }
             else if (Input.GetMouseButton(0) && MainLoop.Instance.GetGameState() == GameState.Game)
             {
-                mouseCurrentPos = (Vector2)mainCamera.ScreenToWorldPoint((Vector3)Input.mousePosition);
+                mouseCurrentPos = mainCamera.ScreenToWorldPoint(Input.mousePosition);
                 // (previous - current) * -speed equals the drag since the last step times
                 // PaddleMoveSpeed. For example, a 0.1 unit drag to the right gives 0.1 * 116 =
                 // 11.6.
@@ -122,9 +122,9 @@ public class BallMovement : MonoBehaviour
         set { m_Rigidbody.position = value; transform.position = value; }
     }
 
-    public void fastestSpeed(bool enabled)
+    public void fastestSpeed(bool enable)
     {
-        if (enabled)
+        if (enable)
         {
             // The int cast truncates. An originalSpeed of 7 gives 10, not 10.5.
             VerticalSpeed = (int) (originalSpeed * 1.5f);
@@ -132,7 +132,7 @@ public class BallMovement : MonoBehaviour
         else
         {
             float duration = 2.0f;
-            //Otween to go back to original speed
+            //DOTween to go back to original speed
             DOTween.To(()=> VerticalSpeed,x=> VerticalSpeed = x,originalSpeed,duration);
         }
     }

@@ -69,8 +69,8 @@ public class Block : SpawnItem {
             BallItem item = BallItemFactory.Instance.CreateBallItem();
             // The int Random.Range excludes its max, hence the +1. The dropped value never exceeds
             // the block's original value.
-            int maxValue = Random.Range(SpawnManager.Instance.minBallValue, SpawnManager.Instance.maxBallValue + 1);
-            item.Value = System.Math.Min(originalValue, maxValue);
+            int rolledValue = Random.Range(SpawnManager.Instance.minBallValue, SpawnManager.Instance.maxBallValue + 1);
+            item.Value = System.Math.Min(originalValue, rolledValue);
 
             item.transform.position = transform.position;
             item.fireSensible = false;
@@ -79,7 +79,7 @@ public class Block : SpawnItem {
 
         if (withVFX)
         {
-            GameObject vfx = GameObject.Instantiate(MainLoop.Instance.prefab_BlockVFX) as GameObject;
+            GameObject vfx = GameObject.Instantiate(MainLoop.Instance.prefab_BlockVFX);
             vfx.transform.position = transform.position;
             BallFx ballfx = vfx.GetComponent<BallFx>();
             if (ballfx)
@@ -110,7 +110,7 @@ public class Block : SpawnItem {
 
     public static void createKillVFX(Vector3 pos, int originalValue)
     {
-        GameObject vfx = GameObject.Instantiate(MainLoop.Instance.prefab_BlockVFX) as GameObject;
+        GameObject vfx = GameObject.Instantiate(MainLoop.Instance.prefab_BlockVFX);
         vfx.transform.position = pos;
         BallFx ballfx = vfx.GetComponent<BallFx>();
         if (ballfx)

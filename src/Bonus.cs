@@ -14,23 +14,22 @@ public class Bonus : Collectible
     {
         type = t;
         // Bomb and Blast get no animation in this method.
-        if ((int)type == 0)//yellow star
+        if (type == BonusType.Star)//yellow star
         {
             float interval = 1.0f;
             // Rotates to 180 degrees and back, one second each way, forever.
-            Sequence rotationSequence = DOTween.Sequence()
+            DOTween.Sequence()
                 .Append(transform.DORotate(new Vector3(0, 0, 180), interval, RotateMode.Fast))
                 .Append(transform.DORotate(Vector3.zero, interval, RotateMode.Fast))
                 .SetLoops(-1);
 
-            Sequence s = GenerateInvinsibleAnimOnImage(GetComponent<Image>(), 0);
-            s.Play();
+            GenerateInvinsibleAnimOnImage(GetComponent<Image>(), 0).Play();
         }
     }
 
     protected override void onCollectedByPlayer()
     {
-        if ((int)type == 0)
+        if (type == BonusType.Star)
         {
             AudioManager.Instance.playCollectStar();
             MainLoop.Instance.startBonusStar();
@@ -38,11 +37,11 @@ public class Bonus : Collectible
     }
 
     /// <summary>
-    /// Cycles through seven colours, starting at offset i. Each step is a fade of interval followed
-    /// by a hold of twice that. At 0.02, one loop takes 7 * 0.06 = 0.42 s. In low-def mode the
+    /// Cycles through seven colours, starting at colorOffset. Each step is a fade of interval
+    /// followed by a hold of twice that. At 0.02, one loop takes 7 * 0.06 = 0.42 s. In low-def mode the
     /// colours snap and one loop takes 7 * 0.08 = 0.56 s.
     /// </summary>
-    public static Sequence GenerateInvinsibleAnimOnImage(Image img, int i)
+    public static Sequence GenerateInvinsibleAnimOnImage(Image img, int colorOffset)
     {
         // Starting from black gives the first fade a fixed origin.
         img.color = Color.black;
@@ -63,7 +62,7 @@ public class Bonus : Collectible
         Sequence sq = DOTween.Sequence();
         for (int a = 0; a < 7; a++)
         {
-            switch ((a + i) % 7)
+            switch ((a + colorOffset) % 7)
             {
                 case 0:
                     onCol = orange;
