@@ -37,8 +37,8 @@ public class Bonus : Collectible
     }
 
     /// <summary>
-    /// Cycles through seven colours, starting at colorOffset. Each step is a fade of interval
-    /// followed by a hold of twice that. At 0.02, one loop takes 7 * 0.06 = 0.42 s. In low-def mode the
+    /// Cycles through seven colours, starting at colorOffset. Each step is a fade of interval followed
+    /// by a hold of twice that. At 0.02, one loop takes 7 * 0.06 = 0.42 s. In low-def mode the
     /// colours snap and one loop takes 7 * 0.08 = 0.56 s.
     /// </summary>
     public static Sequence GenerateInvinsibleAnimOnImage(Image img, int colorOffset)
